@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GameDate {
+    public int Gold;
+
+    public string Name;
+}

@@ -1,0 +1,9 @@
+using LitJson;
+using UnityEngine;
+
+public class JsonManager {
+    private static string TAG = "JsonManager";
+
+    private static void AddType(string Key) {
+    }
+}
