@@ -23,12 +23,14 @@ public class CameraFollow : MonoBehaviour {
         // a camera object that has been destroyed.
         MessageManager.Instance().AddEventListener(GameEvent.Camera_Up, CameraUp);
         MessageManager.Instance().AddEventListener(GameEvent.Camera_Down, CameraDown);
+        MessageManager.Instance().AddEventListener(GameEvent.Camera_Shake, Shake);
     }
 
     private void OnDestroy()
     {
         MessageManager.Instance().RemoveEventListener(GameEvent.Camera_Up, CameraUp);
         MessageManager.Instance().RemoveEventListener(GameEvent.Camera_Down, CameraDown);
+        MessageManager.Instance().RemoveEventListener(GameEvent.Camera_Shake, Shake);
     }
 
     private void Update() {

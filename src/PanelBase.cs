@@ -77,7 +77,7 @@ public class PanelBase : MonoBehaviour
         UIManager.Instance.PushPanel(name,overLay);
     }
 
-    protected void AddVocalButtonListener(Button button, UnityEngine.Events.UnityAction action, string audioName)
+    protected void AddVocalButtonListener(Button button, UnityEngine.Events.UnityAction action, string audioName = "Click")
     {
         button.onClick.AddListener(() =>
         {
