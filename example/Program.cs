@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Program
 {
-    static readonly string[] MenuObjects = { "Global", "LorbetraPay", "Camera", "Canvas", "MenuHandle" };
+    static readonly string[] MenuObjects = { "Global", "LorbetraPay", "Camera", "Canvas", "MenuHandle", "Notices", "LimitTime" };
     static readonly string[] GameObjects = { };
 
     static void Place(string scene, string[] names)
