@@ -7,7 +7,7 @@ using UnityEngine;
 public static class Program
 {
     static readonly string[] MenuObjects = { "Global", "LorbetraPay", "Camera", "Canvas", "MenuHandle", "Notices", "LimitTime" };
-    static readonly string[] GameObjects = { };
+    static readonly string[] GameObjects = { "Weapons", "Game", "FruitManager", "IceBalls" };
 
     static void Place(string scene, string[] names)
     {
