@@ -552,10 +552,10 @@ public class EquipmentController : PanelBase
         // 判断金币是否足够购买武器
         if (DataManager.Instance().GetIntGold() >= DataManager.Instance().GetWeaponPrice(currentIndex))
         {
-            DataManager.Instance().GetWeapon(currentIndex);
-            // The gold deducted is parsed from the displayed price, so price.text must already
-            // hold the buy price for this weapon.
+            // The gold deducted is parsed from the displayed price, so it is taken before
+            // GetWeapon refreshes price.text to the upgrade price.
             DataManager.Instance().UpdateGold(-Int32.Parse(price.text));
+            DataManager.Instance().GetWeapon(currentIndex);
             ShowWeaponValue();
         }
     }

@@ -32,12 +32,12 @@ public class MenuTests
         using var play = new Play();
         string screen = play.Do("tap leftBtn", "show");
         Assert.Contains("fruitsParent/Fruit_7", screen);
-        Assert.Contains("Main/fruitLock", screen);
-        Assert.Contains("Main/condition [level_btn_level7]", screen);
+        Assert.Contains("bottomUI/fruitLock", screen);
+        Assert.Contains("bottomUI/condition [level_btn_level7]", screen);
         Assert.Equal(0, DataManager.Instance().GetPlayerFruit());
         screen = play.Do("tap rightBtn", "show");
         Assert.Contains("fruitsParent/Fruit_0", screen);
-        Assert.DoesNotContain("Main/fruitLock", screen);
+        Assert.DoesNotContain("bottomUI/fruitLock", screen);
         Assert.Contains("Buffs/Buff_0", screen);
     }
 
