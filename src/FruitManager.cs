@@ -122,7 +122,7 @@ public class FruitManager : MonoBehaviour
 		timer += Time.deltaTime;
 		UpdateTime (timer);
 		//游戏时间到，发结算事件
-		if (timer > gameTime) {
+		if (timer > gameTime && !isOver) {
 			Invoke ("ShowSettlement", 0.2f);
 		}
 	}
@@ -530,12 +530,14 @@ public class FruitManager : MonoBehaviour
 	private void Revive(EventData eventData)
 	{
 		((GameObject)eventData.Args1).SetActive (true);
-		((GameObject)eventData.Args1).GetComponent<PlayerBase>().InitialWeapon();
 		allPlayers.Add ((GameObject)eventData.Args1);
 		allPlayerBase.Add (((GameObject)eventData.Args1).GetComponent<PlayerBase> ());
 		playerColor.Add ((GameObject)eventData.Args1, ((GameObject)eventData.Args1).GetComponent<PlayerBase> ().colorSp);
 		eventData = new EventData (GameEvent.Add_Player, (GameObject)eventData.Args1);
 		MessageManager.Instance ().Dispatcher (eventData);
+		// The weapons come after Add_Player has shown the label again, which their capacity
+		// updates write to.
+		((GameObject)eventData.Args1).GetComponent<PlayerBase>().InitialWeapon();
 		eventData = new EventData (GameEvent.Update_CapacityText, (GameObject)eventData.Args1, ((GameObject)eventData.Args1).GetComponent<PlayerBase> ().capacity);
 		MessageManager.Instance ().Dispatcher (eventData);
 	}

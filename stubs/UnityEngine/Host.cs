@@ -160,7 +160,7 @@ namespace UnityEngine
                         if (go.GetComponent<MeshFilter>()?.mesh is Mesh m) parts.Add("mesh=" + m.name);
                         if (!(t is RectTransform)) parts.Add("pos=" + t.position);
                     }
-                    if (parts.Count > 0) Print(t.Path + " " + string.Join(" ", parts));
+                    if (parts.Count > 0 || path != null) Print((t.Path + " " + string.Join(" ", parts)).TrimEnd());
                 }
             if (path == null)
                 foreach (var a in Engine.Objects.SelectMany(g => g.components.OfType<AudioSource>()).Where(a => a.isPlaying))

@@ -85,14 +85,14 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>An impulse away from the centre, falling off linearly to zero at the radius.</summary>
+        /// <summary>A force (ForceMode.Force, Unity's default) away from the centre, falling off linearly to zero at the radius.</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
             Vector3 d = transform.position - explosionPosition;
             float dist = d.magnitude;
             if (explosionRadius > 0 && dist > explosionRadius) return;
             float k = explosionRadius > 0 ? 1 - dist / explosionRadius : 1;
-            AddForce((dist < 1e-4f ? Vector3.up : d / dist) * explosionForce * k, ForceMode.Impulse);
+            AddForce((dist < 1e-4f ? Vector3.up : d / dist) * explosionForce * k);
         }
     }
 
@@ -135,6 +135,7 @@ namespace UnityEngine
                     var (a, ba, ra) = cols[i];
                     var (b, bb, rb) = cols[j];
                     if ((ra == null && rb == null) || ra == rb || ignored.Contains((a, b))) continue;
+                    if (!a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy || !a.enabled || !b.enabled) continue;
                     if (!Overlap(a, ba, b, bb, out Vector3 push)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     var key = touching.ContainsKey((b, a)) ? (b, a) : (a, b);
@@ -225,17 +226,21 @@ namespace UnityEngine.AI
     {
         [SerializeField] float m_Speed = 3.5f;
         Vector3? destination;
+        float? height;
         public float speed { get => m_Speed; set => m_Speed = value; }
         public bool SetDestination(Vector3 target) { destination = target; return true; }
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; destination = null; return true; }
+        public bool Warp(Vector3 newPosition) { transform.position = newPosition; height = newPosition.y; destination = null; return true; }
 
         internal void Move(float dt)
         {
             if (!enabled || destination == null) return;
-            Vector3 d = destination.Value - transform.position;
+            Vector3 p = transform.position, d = destination.Value - p;
             d.y = 0;
             float step = m_Speed * dt;
-            transform.position += d.magnitude <= step ? d : d.normalized * step;
+            p += d.magnitude <= step ? d : d.normalized * step;
+            // The agent stays on the surface it was placed on.
+            p.y = height ?? (height = p.y).Value;
+            transform.position = p;
         }
     }
 }
