@@ -7,7 +7,10 @@ using UnityEngine;
 public static class Program
 {
     static readonly string[] MenuObjects = { "Global", "LorbetraPay", "Camera", "Canvas", "MenuHandle", "Notices", "LimitTime" };
-    static readonly string[] GameObjects = { "Weapons", "Game", "FruitManager", "IceBalls" };
+    // Placed in this order, which is also the order of their Awake and Start: "Weapons" before the
+    // player builds the reference pool, the player before FruitManager reads it, and the HUD after
+    // FruitManager, whose team score listener must run before the HUD's.
+    static readonly string[] GameObjects = { "Weapons", "Game", "FruitManager", "IceBalls", "HUD" };
 
     static void Place(string scene, string[] names)
     {

@@ -1,0 +1,251 @@
+// Jobs 10 and 12-18: the match scene, loaded from the menu as a player does it.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MatchTests
+{
+    /// <summary>From the menu: play, a mode, start, until the match has loaded; alone, with the
+    /// bots, barriers and ice balls taken off the field.</summary>
+    static string Start(Play play, string mode = null, bool alone = false)
+    {
+        string said = play.Do("tap playBtn", "wait 1");
+        if (mode != null) said += play.Do("tap " + mode);
+        said += play.Do("tap startBtn", "show", "wait 0.1");
+        if (alone)
+            foreach (var go in FruitManager.Instance.allPlayerBase.OfType<BotController>().Select(b => b.gameObject)
+                .Concat(Object.FindObjectsOfType<Collider>().Select(c => c.gameObject).Where(g => g.layer == 15 || g.layer == 17)).ToList())
+                go.SetActive(false);
+        return said;
+    }
+
+    static BotController Bot(int i = 0) => FruitManager.Instance.allPlayerBase.OfType<BotController>().ElementAt(i);
+
+    static WeaponBase[] Held(PlayerBase p) => p.handle.GetComponentsInChildren<WeaponBase>();
+
+    /// <summary>Leaves a character holding n weapons, none of them out where they could clash.</summary>
+    static void KeepWeapons(PlayerBase p, int n)
+    {
+        foreach (var w in p.allWeapons.Skip(n).ToList()) p.LoseWeapon(w);
+        foreach (var w in p.handle.GetComponentsInChildren<WeaponBase>()) w.gameObject.SetActive(false);
+    }
+
+
+
+    [Fact]
+    public void Mode_buttons_and_start_load_the_match_in_that_mode()
+    {
+        using var play = new Play();
+        string said = Start(play, "teamBtn");
+        Assert.Contains("progress slider=", said);
+        Assert.Contains("[scene] GameScene", said);
+        Assert.Equal(GameMode.Team, GlobalManager.Instance.gameMode);
+    }
+
+    [Fact]
+    public void Normal_match_runs_from_two_minutes_to_the_settlement()
+    {
+        using var play = new Play();
+        play.Do("tap weaponCountAD");
+        Start(play);
+        var player = PlayerController.Instance;
+        string hud = play.Do("wait 1.4", "show");
+        Assert.Contains("HUD/time \"01:58\"", hud);
+        Assert.Equal(5, FruitManager.Instance.allPlayerBase.OfType<BotController>().Count());
+        var scene = Resources.Load<GameObject>("Scenes/GameScene/Game");
+        Assert.Equal(scene.transform.Find("Player").GetComponent<PlayerController>().initialCount + 4, player.initialCount);
+        Assert.Equal(DataManager.Instance().GetPlayerWeapon(), player.weaponIndex);
+        float camera = Camera.main.transform.position.y;
+        Vector3 start = player.transform.position;
+        play.Do("press JoyStick 540 960", "drag JoyStick 540 1260", "wait 1");
+        Assert.True((player.transform.position - start).magnitude > 0.3f);
+        Assert.True(Camera.main.transform.position.y > camera + 1);
+        play.Do("release JoyStick 540 1260", "wait 1");
+        Assert.True(player.isDefense);
+        Assert.True(Camera.main.transform.position.y < camera + 0.5f);
+        play.Do("wait 13");
+        Assert.Contains(Object.FindObjectsOfType<Item>(), i => i.transform.position.y < 50);
+        play.Do("wait 105");
+        Assert.Contains("Settlement(Clone)/title", play.Do("show"));
+    }
+
+    [Fact]
+    public void A_held_weapon_kills_a_rival_body_holding_under_five_weapons_only()
+    {
+        using var play = new Play();
+        Start(play, alone: true);
+        var player = PlayerController.Instance;
+        int before = player.allWeapons.Count;
+        var weak = Bot(1);
+        var strong = Bot(0);
+        weak.gameObject.SetActive(true);
+        KeepWeapons(weak, 4);
+        weak.transform.position = Held(player)[0].transform.position;
+        string said = play.Do("wait 0.04", "show");
+        Assert.False(weak.gameObject.activeInHierarchy);
+        Assert.Contains("KillTip(Clone)(Clone)/victim \"" + weak.playerName + "\"", said);
+        Assert.Contains("murderer \"" + player.playerName + "\"", said);
+        Assert.Equal(before + 5, player.allWeapons.Count);
+        strong.gameObject.SetActive(true);
+        KeepWeapons(strong, 5);
+        strong.transform.position = Held(player)[0].transform.position;
+        play.Do("wait 0.04");
+        Assert.True(strong.gameObject.activeInHierarchy);
+        Assert.Equal(1, FruitManager.Instance.playerKillCount);
+    }
+
+    [Fact]
+    public void Clashing_weapons_spark_shake_the_camera_and_knock_weapons_loose()
+    {
+        using var play = new Play();
+        Start(play, alone: true);
+        var player = PlayerController.Instance;
+        var bot = Bot();
+        bot.gameObject.SetActive(true);
+        foreach (var w in player.allWeapons) w.hp = 1;
+        int held = player.allWeapons.Count;
+        Vector3 camera = Camera.main.transform.position;
+        bot.transform.position = player.transform.position;
+        string said = "";
+        for (int i = 0; i < 50 && !said.Contains("sound: Ping"); i++) said = play.Do("wait 0.02", "show");
+        Assert.Contains("sound: Ping", said);
+        Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Spark") && p.isPlaying);
+        Assert.NotEqual(camera, Camera.main.transform.position);
+        Assert.True(player.allWeapons.Count < held);
+        Assert.Contains(Object.FindObjectsOfType<WeaponBase>(), w => w.gameObject.layer == 10 && !w.hasBelonger && w.transform.parent == null);
+        float x = bot.transform.position.x;
+        bot.Repel(bot.transform.position + new Vector3(-0.1f, 0, 0), 1);
+        play.Do("wait 0.1");
+        Assert.True(bot.transform.position.x > x);
+    }
+
+    [Fact]
+    public void Buffs_change_weapons_and_speed_and_end_after_five_seconds()
+    {
+        using var play = new Play();
+        Start(play, alone: true);
+        var player = PlayerController.Instance;
+        var w = player.allWeapons[0];
+        int attack = w.weaponValue.attack, endurance = w.weaponValue.endurance;
+        float speed = player.moveSpeed;
+        player.BuffOn(Item.ItemType.Damage);
+        player.BuffOn(Item.ItemType.Shield);
+        player.BuffOn(Item.ItemType.Haste);
+        Assert.Equal((attack * 2, 999), (w.attack, w.hp));
+        Assert.NotEqual(speed, player.moveSpeed);
+        play.Do("wait 5.1");
+        Assert.Equal((attack, endurance), (w.attack, w.hp));
+        Assert.Equal(speed, player.moveSpeed);
+        player.BuffOn(Item.ItemType.Freeze);
+        Assert.True(player.moveSpeed < speed);
+        w.hp = 1;
+        player.BuffOn(Item.ItemType.Regeneration);
+        Assert.Equal(endurance, w.hp);
+    }
+
+    [Fact]
+    public void Defense_adds_half_the_endurance_and_doubles_attack_and_leaving_it_keeps_one_hp()
+    {
+        using var play = new Play();
+        Start(play, alone: true);
+        var player = PlayerController.Instance;
+        var w = player.allWeapons[0];
+        int endurance = w.weaponValue.endurance;
+        play.Do("press JoyStick 540 960");
+        int moving = w.hp;
+        play.Do("release JoyStick 540 960");
+        Assert.True(player.isDefense);
+        Assert.Equal(moving + endurance / 2, w.hp);
+        Assert.Equal(w.weaponValue.attack * 2, w.attack);
+        w.hp = 3;
+        play.Do("press JoyStick 540 960");
+        Assert.Equal((1, w.weaponValue.attack), (w.hp, w.attack));
+    }
+
+    [Fact]
+    public void Items_appear_from_fifteen_seconds_every_twelve_and_give_their_buff_to_the_weapons_owner()
+    {
+        using var play = new Play();
+        Start(play, alone: true);
+        PlayerController.Instance.gameObject.SetActive(false);
+        static Item[] Placed() => Object.FindObjectsOfType<Item>().Where(i => i.transform.position.y < 50).ToArray();
+        play.Do("wait 14.4");
+        Assert.Empty(Placed());
+        play.Do("wait 1");
+        Assert.Single(Placed());
+        play.Do("wait 12");
+        Assert.Equal(2, Placed().Length);
+        var item = Placed()[0];
+        var player = PlayerController.Instance;
+        player.gameObject.SetActive(true);
+        player.transform.position += item.transform.position - Held(player)[0].transform.position;
+        play.Do("wait 1");
+        Assert.True(item == null);
+        Assert.NotNull(player.transform.Find("Effect_" + (int)item.itemType + "(Clone)(Clone)"));
+    }
+
+    [Fact]
+    public void Infinity_replaces_a_dead_bot_after_three_seconds_and_shows_no_clock()
+    {
+        using var play = new Play();
+        Start(play, "infinityBtn");
+        Assert.Contains("HUD/time \"--:--\"", play.Do("wait 1.4", "show"));
+        var before = FruitManager.Instance.allPlayerBase.ToList();
+        Bot().Die();
+        Assert.Equal(before.Count - 1, FruitManager.Instance.allPlayerBase.Count);
+        Assert.DoesNotContain("加入了游戏", play.Do("wait 2.9"));
+        Assert.Contains("加入了游戏", play.Do("wait 0.2"));
+        Assert.Contains(FruitManager.Instance.allPlayerBase, b => !before.Contains(b) && b.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void Rank_first_place_gives_a_rank_its_gold_and_the_new_level_badge()
+    {
+        using var play = new Play();
+        DataManager.Instance().GetRankExp(90);
+        int reward = DataManager.Instance().GetRankReward(0);
+        Start(play, "rankModeBtn");
+        foreach (var bot in FruitManager.Instance.allPlayerBase.OfType<BotController>().ToList()) bot.Die();
+        string said = play.Do("wait 3", "show");
+        Assert.Contains("s_exp \"100\"", said);
+        Assert.Equal((1, 90), (DataManager.Instance().GetPlayerRank(), DataManager.Instance().GetCurrentRankExp()));
+        Assert.True(DataManager.Instance().GetIntGold() > reward);
+        Assert.Contains("NewLevel(Clone)/rankIcon/Rank(Clone)", said);
+    }
+
+    [Fact]
+    public void Rank_bots_follow_the_players_weapon_tier()
+    {
+        using var play = new Play();
+        DataManager.Instance().GetWeapon(7);
+        DataManager.Instance().EquipWeapon(7);
+        Start(play, "rankModeBtn");
+        Assert.All(FruitManager.Instance.allPlayerBase.OfType<BotController>(), b => Assert.InRange(b.weaponIndex, 0, 20));
+        Assert.Equal(7, PlayerController.Instance.weaponIndex);
+    }
+
+    [Fact]
+    public void Team_match_has_four_teams_scores_kills_and_revives_the_dead()
+    {
+        using var play = new Play();
+        Start(play, "teamBtn");
+        var all = FruitManager.Instance.allPlayerBase;
+        Assert.Equal(12, FruitManager.Instance.allPlayers.Count);
+        Assert.Equal(4, all.Select(p => p.team).Distinct().Count());
+        var player = PlayerController.Instance;
+        var rival = all.First(p => p.team != player.team);
+        foreach (var bot in all.OfType<BotController>().Where(b => b != rival)) bot.gameObject.SetActive(false);
+        KeepWeapons(rival, 4);
+        rival.transform.position = Held(player)[0].transform.position;
+        play.Do("wait 0.04");
+        Assert.False(rival.gameObject.activeInHierarchy);
+        Assert.Equal(50, player.team.score);
+        Assert.Contains("HUD/rank/0 \"50\"", play.Do("show"));
+        var walls = FruitManager.Instance.wall_L.position;
+        play.Do("wait 5.1");
+        Assert.True(rival.gameObject.activeInHierarchy);
+        Assert.True(rival.allWeapons.Count > 4);
+        Assert.Contains(rival, FruitManager.Instance.allPlayerBase);
+        Assert.Equal(walls, FruitManager.Instance.wall_L.position);
+    }
+}
