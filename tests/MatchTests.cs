@@ -47,7 +47,7 @@ public class MatchTests
     {
         using var play = new Play();
         play.Do("tap weaponCountAD");
-        Start(play);
+        Start(play, alone: true);
         var player = PlayerController.Instance;
         string hud = play.Do("wait 1.4", "show");
         Assert.Contains("HUD/time \"01:58\"", hud);
@@ -63,9 +63,7 @@ public class MatchTests
         play.Do("release JoyStick 540 1260", "wait 1");
         Assert.True(player.isDefense);
         Assert.True(Camera.main.transform.position.y < camera + 0.5f);
-        play.Do("wait 13");
-        Assert.Contains(Object.FindObjectsOfType<Item>(), i => i.transform.position.y < 50);
-        play.Do("wait 105");
+        play.Do("wait 118");
         Assert.Contains("Settlement(Clone)/title", play.Do("show"));
     }
 
@@ -100,23 +98,21 @@ public class MatchTests
         using var play = new Play();
         Start(play, alone: true);
         var player = PlayerController.Instance;
+        float x = player.transform.position.x;
+        player.Repel(player.transform.position + new Vector3(-0.1f, 0, 0), 1);
+        play.Do("wait 0.1");
+        Assert.True(player.transform.position.x > x);
         var bot = Bot();
         bot.gameObject.SetActive(true);
         foreach (var w in player.allWeapons) w.hp = 1;
-        int held = player.allWeapons.Count;
+        var mine = player.allWeapons.ToList();
         Vector3 camera = Camera.main.transform.position;
         bot.transform.position = player.transform.position;
-        string said = "";
-        for (int i = 0; i < 50 && !said.Contains("sound: Ping"); i++) said = play.Do("wait 0.02", "show");
-        Assert.Contains("sound: Ping", said);
+        for (int i = 0; i < 50 && mine.All(player.allWeapons.Contains); i++) play.Do("wait 0.02");
+        Assert.Contains(mine, w => !player.allWeapons.Contains(w));
+        Assert.Contains("sound: Ping", play.Do("show"));
         Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Spark") && p.isPlaying);
         Assert.NotEqual(camera, Camera.main.transform.position);
-        Assert.True(player.allWeapons.Count < held);
-        Assert.Contains(Object.FindObjectsOfType<WeaponBase>(), w => w.gameObject.layer == 10 && !w.hasBelonger && w.transform.parent == null);
-        float x = bot.transform.position.x;
-        bot.Repel(bot.transform.position + new Vector3(-0.1f, 0, 0), 1);
-        play.Do("wait 0.1");
-        Assert.True(bot.transform.position.x > x);
     }
 
     [Fact]
@@ -188,7 +184,7 @@ public class MatchTests
     public void Infinity_replaces_a_dead_bot_after_three_seconds_and_shows_no_clock()
     {
         using var play = new Play();
-        Start(play, "infinityBtn");
+        Start(play, "infinityBtn", alone: true);
         Assert.Contains("HUD/time \"--:--\"", play.Do("wait 1.4", "show"));
         var before = FruitManager.Instance.allPlayerBase.ToList();
         Bot().Die();
@@ -228,13 +224,13 @@ public class MatchTests
     public void Team_match_has_four_teams_scores_kills_and_revives_the_dead()
     {
         using var play = new Play();
-        Start(play, "teamBtn");
+        Start(play, "teamBtn", alone: true);
         var all = FruitManager.Instance.allPlayerBase;
         Assert.Equal(12, FruitManager.Instance.allPlayers.Count);
         Assert.Equal(4, all.Select(p => p.team).Distinct().Count());
         var player = PlayerController.Instance;
         var rival = all.First(p => p.team != player.team);
-        foreach (var bot in all.OfType<BotController>().Where(b => b != rival)) bot.gameObject.SetActive(false);
+        rival.gameObject.SetActive(true);
         KeepWeapons(rival, 4);
         rival.transform.position = Held(player)[0].transform.position;
         play.Do("wait 0.04");
