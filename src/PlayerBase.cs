@@ -42,7 +42,8 @@ public class PlayerBase : MonoBehaviour
         SetWeaponUpgrade();
 
         ReferencePool.Instance().SetWeapon(weaponIndex);
-        weaponValue = DataManager.Instance().GetWeaponValue(weaponIndex);
+        // A copy, so the upgrade below changes this player's values and not the shared table.
+        weaponValue = DataManager.Instance().GetWeaponValue(weaponIndex).Copy();
         if(weaponUpgrade == 1)
         {
             // Upgrade 2 is 1.5 squared, e.g. attack 10 becomes 15 at level 1 and 22 at level 2,

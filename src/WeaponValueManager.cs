@@ -18,6 +18,10 @@ public class WeaponValue {
 	public int endurance_1;				//武器耐久_1
 	public int endurance_2;			//武器耐久_2
 
+	//复制一份，供单个角色修改
+	public WeaponValue Copy() {
+		return (WeaponValue)MemberwiseClone();
+	}
 
 }
 

@@ -64,7 +64,9 @@ public class MatchTests
         Assert.True(player.isDefense);
         Assert.True(Camera.main.transform.position.y < camera + 0.5f);
         play.Do("wait 118");
-        Assert.Contains("Settlement(Clone)/title", play.Do("show"));
+        string settlement = play.Do("show");
+        Assert.Contains("Settlement(Clone)/title", settlement);
+        Assert.Contains("s_exp \"30\"", settlement);
     }
 
     [Fact]
@@ -243,5 +245,85 @@ public class MatchTests
         Assert.True(rival.allWeapons.Count > 4);
         Assert.Contains(rival, FruitManager.Instance.allPlayerBase);
         Assert.Equal(walls, FruitManager.Instance.wall_L.position);
+    }
+
+    [Fact]
+    public void Pause_stops_time_shows_an_ad_sets_its_labels_and_resumes_restarts_or_exits()
+    {
+        using var play = new Play();
+        Start(play, alone: true);
+        string said = play.Do("wait 1.5", "tap HUD/exit");
+        Assert.Contains("[SDK] interstitial ad shown", said);
+        Assert.Equal(0, Time.timeScale);
+        string clock = play.Line("HUD/time");
+        play.Do("wait 2");
+        Assert.Equal(clock, play.Line("HUD/time"));
+        Assert.Contains("baseSpeedTxt \"3.1\"", play.Do("slide baseSpeed 3.14", "show"));
+        Assert.Contains("forceTxt \"4321\"", play.Do("slide force 4321", "show"));
+        play.Do("tap resume", "wait 1.1");
+        Assert.Equal(1, Time.timeScale);
+        Assert.NotEqual(clock, play.Line("HUD/time"));
+        Assert.Contains("[scene] GameScene", play.Do("tap HUD/exit", "tap restart", "wait 0.1"));
+        Assert.Contains("[scene] Menu", play.Do("tap HUD/exit", "tap Pause(Clone)/exit", "wait 0.1"));
+        Assert.Contains("Main/topUI/playerName", play.Do("show"));
+    }
+
+    [Fact]
+    public void Settlement_credits_experience_and_gold_once_levels_up_pays_the_gold_ad_and_goes_back()
+    {
+        using var play = new Play();
+        DataManager.Instance().GetLevelExp(DataManager.Instance().GetRequiredExp(1) - 1);
+        Start(play, alone: true);
+        play.Do("wait 2");
+        PlayerController.Instance.Die();
+        string said = play.Do("wait 3", "show");
+        Assert.Contains("Settlement(Clone)/title [settlement_pic_title_lost]", said);
+        int exp = int.Parse(play.Line("s_exp").Split('"')[1]), gold = int.Parse(play.Line("s_gold").Split('"')[1]);
+        Assert.InRange(exp, 1, 30);
+        Assert.Equal(gold, DataManager.Instance().GetIntGold());
+        Assert.Equal(1, DataManager.Instance().GetPlayerLevel());
+        Assert.Contains("NewLevel(Clone)/icon [level_btn_level1]", said);
+        Assert.Contains("rewardImg [settlement_pic_levelupreward]", play.Do("tap NewLevel(Clone)/background", "show"));
+        Assert.Contains("successResult", play.Do("tap goldAD", "show"));
+        Assert.Equal(2 * gold, DataManager.Instance().GetIntGold());
+        Assert.Contains("[scene] Menu", play.Do("tap back_B", "wait 0.1"));
+        Assert.Contains("goldNum \"" + 2 * gold + "\"", play.Do("show"));
+    }
+
+    [Fact]
+    public void Progress_after_a_match_survives_a_restart_of_the_program()
+    {
+        string data;
+        int gold;
+        using (var play = new Play())
+        {
+            DataManager.Instance().GetLevelExp(DataManager.Instance().GetRequiredExp(1) - 1);
+            Start(play, alone: true);
+            play.Do("wait 2");
+            PlayerController.Instance.Die();
+            play.Do("wait 3", "tap back_B", "wait 0.1", "tap rightBtn");
+            Assert.DoesNotContain("[SDK] interstitial", play.Do("tap rightBtn"));
+            Assert.Contains("[SDK] interstitial ad shown", play.Do("tap rightBtn"));
+            gold = DataManager.Instance().GetIntGold();
+            data = play.Data;
+        }
+        using var again = new Play(data);
+        string screen = again.Do("show");
+        Assert.Contains("goldNum \"" + gold + "\"", screen);
+        Assert.Contains("levelIcon [level_btn_level1]", screen);
+    }
+
+    [Fact]
+    public void The_players_upgraded_weapon_is_stronger_by_the_same_factor_in_every_match()
+    {
+        using var play = new Play();
+        DataManager.Instance().UpgradeWeapon(0);
+        int attack = DataManager.Instance().GetWeaponValue(0).attack;
+        Start(play, alone: true);
+        Assert.Equal((int)(attack * 1.5f), PlayerController.Instance.weaponValue.attack);
+        play.Do("tap HUD/exit", "tap Pause(Clone)/exit", "wait 0.1");
+        Start(play, alone: true);
+        Assert.Equal((int)(attack * 1.5f), PlayerController.Instance.weaponValue.attack);
+        Assert.Equal(attack, DataManager.Instance().GetWeaponValue(0).attack);
     }
 }
