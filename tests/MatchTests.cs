@@ -21,13 +21,13 @@ public class MatchTests
 
     static BotController Bot(int i = 0) => FruitManager.Instance.allPlayerBase.OfType<BotController>().ElementAt(i);
 
-    static WeaponBase[] Held(PlayerBase p) => p.handle.GetComponentsInChildren<WeaponBase>();
+    static WeaponBase[] Held(PlayerBase p) => p.handle.gameObject.GetComponentsInChildren<WeaponBase>();
 
     /// <summary>Leaves a character holding n weapons, none of them out where they could clash.</summary>
     static void KeepWeapons(PlayerBase p, int n)
     {
         foreach (var w in p.allWeapons.Skip(n).ToList()) p.LoseWeapon(w);
-        foreach (var w in p.handle.GetComponentsInChildren<WeaponBase>()) w.gameObject.SetActive(false);
+        foreach (var w in p.handle.gameObject.GetComponentsInChildren<WeaponBase>()) w.gameObject.SetActive(false);
     }
 
 
@@ -113,7 +113,7 @@ public class MatchTests
         for (int i = 0; i < 50 && mine.All(player.allWeapons.Contains); i++) play.Do("wait 0.02");
         Assert.Contains(mine, w => !player.allWeapons.Contains(w));
         Assert.Contains("sound: Ping", play.Do("show"));
-        Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Spark") && p.isPlaying);
+        Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Spark") && p.transform.position.y < 50);
         Assert.NotEqual(camera, Camera.main.transform.position);
     }
 

@@ -15,8 +15,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture.name };
     }
 
     public class Mesh : Object { }
@@ -45,7 +44,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         float end = -1;
-        public bool isPlaying => clip != null && end >= 0 && (loop || Time.unscaledTime < end);
+        internal bool isPlaying => clip != null && end >= 0 && (loop || Time.unscaledTime < end);
         public void Play() => end = clip == null ? -1 : Time.unscaledTime + clip.length;
         public void Pause() => end = -1;
     }
@@ -58,7 +57,7 @@ namespace UnityEngine
         float end = -1;
         public Color startColor { get; set; }
         public MainModule main => new MainModule { duration = m_Duration };
-        public bool isPlaying => Time.time < end;
+        internal bool isPlaying => Time.time < end;
         public void Play() => end = Time.time + m_Duration;
         public void Stop() => end = -1;
         public struct MainModule { public float duration; }

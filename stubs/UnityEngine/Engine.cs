@@ -12,9 +12,9 @@ namespace UnityEngine
         public const float frame = 0.02f;
         public static float timeScale = 1;
         public static float deltaTime => frame * timeScale;
-        public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static float time { get; set; }
+        internal static float unscaledTime { get; set; }
+        internal static int frameCount { get; set; }
     }
 
     public class YieldInstruction { }

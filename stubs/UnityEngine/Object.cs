@@ -54,8 +54,6 @@ namespace UnityEngine
         [SerializeField] int m_Layer;
         [SerializeField] string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, false) { }
         internal GameObject(string name, bool rect)
         {
             this.name = name;
@@ -78,7 +76,7 @@ namespace UnityEngine
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
@@ -88,7 +86,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+        internal Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>(false);
 
         public static GameObject FindGameObjectWithTag(string tag) =>
@@ -110,13 +108,11 @@ namespace UnityEngine
         internal GameObject m_GameObject;
         public GameObject gameObject { get => m_GameObject; internal set => m_GameObject = value; }
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
         internal override string GetName() => gameObject?.name;
         internal override void SetName(string value) => gameObject.name = value;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => transform.GetComponentsInChildren<T>(false).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
         {
             result.Clear();
@@ -127,14 +123,12 @@ namespace UnityEngine
             result.Clear();
             result.AddRange(gameObject.components.OfType<T>());
         }
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -154,7 +148,6 @@ namespace UnityEngine
     {
         public ScriptableObject() { }
         public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
     }
 
     /// <summary>Calls a message by name: the most-derived declaration, private or not.</summary>

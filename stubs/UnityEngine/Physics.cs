@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public Collider collider { get; internal set; }
     }
 
     public class Collider : Component
@@ -21,7 +20,7 @@ namespace UnityEngine
         [SerializeField] bool m_IsTrigger, m_Enabled = true;
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Rigidbody attachedRigidbody
+        internal Rigidbody attachedRigidbody
         {
             get
             {
@@ -67,8 +66,8 @@ namespace UnityEngine
     {
         [SerializeField] float m_Mass = 1, m_Drag;
         [SerializeField] bool m_UseGravity = true, m_IsKinematic;
-        public float mass { get => m_Mass; set => m_Mass = value; }
-        public float drag { get => m_Drag; set => m_Drag = value; }
+        internal float mass { get => m_Mass; set => m_Mass = value; }
+        internal float drag { get => m_Drag; set => m_Drag = value; }
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         public Vector3 velocity { get; set; }
@@ -98,7 +97,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        internal static Vector3 gravity = new Vector3(0, -9.81f, 0);
         const float sleepSpeed = 0.05f;
         static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
         static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
@@ -143,7 +142,7 @@ namespace UnityEngine
                     bool stay = touching.ContainsKey(key);
                     if (!trigger) Separate(ra, rb, push);
                     if (trigger) { Tell(a, b, stay ? "OnTriggerStay" : "OnTriggerEnter", b); Tell(b, a, stay ? "OnTriggerStay" : "OnTriggerEnter", a); }
-                    else { Tell(a, b, stay ? "OnCollisionStay" : "OnCollisionEnter", new Collision { gameObject = b.gameObject, collider = b }); Tell(b, a, stay ? "OnCollisionStay" : "OnCollisionEnter", new Collision { gameObject = a.gameObject, collider = a }); }
+                    else { Tell(a, b, stay ? "OnCollisionStay" : "OnCollisionEnter", new Collision { gameObject = b.gameObject }); Tell(b, a, stay ? "OnCollisionStay" : "OnCollisionEnter", new Collision { gameObject = a.gameObject }); }
                 }
             foreach (var gone in touching.Where(p => p.Value && !now.ContainsKey(p.Key)).Select(p => p.Key))
             {

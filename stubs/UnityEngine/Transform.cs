@@ -1,12 +1,11 @@
 // Stand-in for Unity's Transform and RectTransform: a hierarchy with local and world position,
 // rotation and scale.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 m_LocalPosition, m_LocalScale = Vector3.one;
         internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -14,13 +13,9 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
         public Vector3 localEulerAngles { set => m_LocalRotation = Quaternion.Euler(value); }
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public Transform root => m_Parent == null ? this : m_Parent.root;
+        internal Transform root => m_Parent == null ? this : m_Parent.root;
 
         public Vector3 position
         {
@@ -28,13 +23,13 @@ namespace UnityEngine
             set => m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
         }
 
-        public Quaternion rotation
+        internal Quaternion rotation
         {
             get => m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
             set => m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
 
-        public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+        internal Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
         public Vector3 forward
         {
@@ -42,13 +37,13 @@ namespace UnityEngine
             set => rotation = Quaternion.LookRotation(value, Vector3.up);
         }
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
             return m_Parent == null ? v : m_Parent.TransformPoint(v);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 w)
+        internal Vector3 InverseTransformPoint(Vector3 w)
         {
             Vector3 p = m_Parent == null ? w : m_Parent.InverseTransformPoint(w);
             Vector3 v = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
@@ -60,7 +55,7 @@ namespace UnityEngine
         /// <summary>As Unity's parent setter: the world position, rotation and scale stay.</summary>
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
 
-        public void SetParent(Transform p, bool worldPositionStays = true)
+        internal void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;

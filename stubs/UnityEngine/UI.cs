@@ -16,18 +16,16 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public override void RemoveAllListeners() => calls.Clear();
-        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+        internal void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public override void RemoveAllListeners() => calls.Clear();
-        public void Invoke(T0 arg) { foreach (var c in calls.ToArray()) c(arg); }
+        internal void Invoke(T0 arg) { foreach (var c in calls.ToArray()) c(arg); }
     }
 }
 
@@ -70,7 +68,6 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
     }
@@ -80,10 +77,10 @@ namespace UnityEngine.UI
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic ?? GetComponent<Graphic>(); set => m_TargetGraphic = value; }
+        internal Graphic targetGraphic { get => m_TargetGraphic ?? GetComponent<Graphic>(); set => m_TargetGraphic = value; }
         public Image image => targetGraphic as Image;
         public SpriteState spriteState { get; set; }
-        public static Selectable selected { get; private set; }
+        internal static Selectable selected { get; private set; }
         public void Select() => selected = this;
     }
 
@@ -98,8 +95,8 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue, m_MaxValue = 1, m_Value;
         public SliderEvent onValueChanged { get; } = new SliderEvent();
-        public float minValue { get => m_MinValue; set => m_MinValue = value; }
-        public float maxValue { get => m_MaxValue; set => m_MaxValue = value; }
+        internal float minValue { get => m_MinValue; set => m_MinValue = value; }
+        internal float maxValue { get => m_MaxValue; set => m_MaxValue = value; }
         public float value
         {
             get => m_Value;
