@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 
 namespace UnityEngine
@@ -85,7 +86,11 @@ namespace UnityEngine
             return c;
         }
 
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T GetComponent<T>()
+        {
+            foreach (var c in components) if (c is T t) return t;
+            return default;
+        }
         internal Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>(false);
 
@@ -153,32 +158,38 @@ namespace UnityEngine
     /// <summary>Calls a message by name: the most-derived declaration, private or not.</summary>
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<Type, List<(string name, Func<object, object, object> call)>> cache = new Dictionary<Type, List<(string, Func<object, object, object>)>>();
 
-        internal static MethodInfo Find(Type type, string name)
+        static Func<object, object, object> Find(Type type, string name)
         {
-            if (cache.TryGetValue((type, name), out var m)) return m;
+            if (!cache.TryGetValue(type, out var known)) cache[type] = known = new List<(string, Func<object, object, object>)>();
+            foreach (var k in known)
+                if ((object)k.name == name || k.name == name) return k.call;
+            Func<object, object, object> f = null;
+            MethodInfo m = null;
             for (Type t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                      .Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-            return cache[(type, name)] = m;
+            if (m != null)
+            {
+                // Compiled once, so a message costs a call and not a reflective invoke.
+                var target = Expression.Parameter(typeof(object));
+                var arg = Expression.Parameter(typeof(object));
+                var ps = m.GetParameters();
+                Expression call = Expression.Call(Expression.Convert(target, m.DeclaringType), m,
+                    ps.Select(p => Expression.Convert(arg, p.ParameterType)));
+                Expression body = m.ReturnType == typeof(void) ? Expression.Block(call, Expression.Constant(null)) : Expression.Convert(call, typeof(object));
+                f = Expression.Lambda<Func<object, object, object>>(body, target, arg).Compile();
+            }
+            known.Add((name, f));
+            return f;
         }
 
         internal static object Call(MonoBehaviour mb, string name, object arg = null)
         {
-            var m = Find(mb.GetType(), name);
-            if (m == null) return null;
-            try
-            {
-                object result = m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
-                if (result is IEnumerator e && (name == "Start" || name == "Awake")) mb.StartCoroutine(e);
-                return result;
-            }
-            catch (TargetInvocationException ex) when (ex.InnerException != null)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
-                return null;
-            }
+            object result = Find(mb.GetType(), name)?.Invoke(mb, arg);
+            if (result is IEnumerator e && (name == "Start" || name == "Awake")) mb.StartCoroutine(e);
+            return result;
         }
     }
 }

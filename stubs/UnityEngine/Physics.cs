@@ -133,6 +133,7 @@ namespace UnityEngine
                 {
                     var (a, ba, ra) = cols[i];
                     var (b, bb, rb) = cols[j];
+                    if (ba.max.y < bb.min.y || bb.max.y < ba.min.y || ba.max.z < bb.min.z || bb.max.z < ba.min.z) continue;
                     if ((ra == null && rb == null) || ra == rb || ignored.Contains((a, b))) continue;
                     if (!a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy || !a.enabled || !b.enabled) continue;
                     if (!Overlap(a, ba, b, bb, out Vector3 push)) continue;
@@ -156,28 +157,34 @@ namespace UnityEngine
         static void Tell(Collider self, Collider other, string message, object arg)
         {
             if (self == null || other == null || !self.gameObject.activeInHierarchy) return;
-            var targets = new List<GameObject> { self.gameObject };
+            Send(self.gameObject, message, arg);
             var body = self.attachedRigidbody;
-            if (body != null && body.gameObject != self.gameObject) targets.Add(body.gameObject);
-            foreach (var go in targets)
-                foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-                    if (!mb.destroyed && mb.awoken) Engine.Guard(() => Messages.Call(mb, message, arg));
+            if (body != null && body.gameObject != self.gameObject) Send(body.gameObject, message, arg);
+        }
+
+        static void Send(GameObject go, string message, object arg)
+        {
+            var list = go.components;
+            for (int i = 0; i < list.Count; i++)
+                if (list[i] is MonoBehaviour mb && !mb.destroyed && mb.awoken)
+                    try { Messages.Call(mb, message, arg); }
+                    catch (Exception e) { Host.Error(e); }
         }
 
         /// <summary>push moves a out of b.</summary>
         static bool Overlap(Collider a, (Vector3 min, Vector3 max) ba, Collider b, (Vector3 min, Vector3 max) bb, out Vector3 push)
         {
             push = Vector3.zero;
-            if (a is SphereCollider sa && b is SphereCollider sb)
+            if (a is SphereCollider && b is SphereCollider)
             {
-                Vector3 d = sa.transform.TransformPoint(sa.center) - sb.transform.TransformPoint(sb.center);
-                float r = sa.WorldRadius + sb.WorldRadius, m = d.magnitude;
+                Vector3 d = (ba.min + ba.max) / 2 - (bb.min + bb.max) / 2;
+                float r = (ba.max.x - ba.min.x + bb.max.x - bb.min.x) / 2, m = d.magnitude;
                 if (m >= r) return false;
                 push = (m < 1e-4f ? Vector3.up : d / m) * (r - m);
                 return true;
             }
-            if (a is SphereCollider s1) return SphereBox(s1, bb, out push);
-            if (b is SphereCollider s2) { bool hit = SphereBox(s2, ba, out push); push = -push; return hit; }
+            if (a is SphereCollider) return SphereBox(ba, bb, out push);
+            if (b is SphereCollider) { bool hit = SphereBox(bb, ba, out push); push = -push; return hit; }
             float ox = Math.Min(ba.max.x, bb.max.x) - Math.Max(ba.min.x, bb.min.x);
             float oy = Math.Min(ba.max.y, bb.max.y) - Math.Max(ba.min.y, bb.min.y);
             float oz = Math.Min(ba.max.z, bb.max.z) - Math.Max(ba.min.z, bb.min.z);
@@ -189,12 +196,13 @@ namespace UnityEngine
             return true;
         }
 
-        static bool SphereBox(SphereCollider s, (Vector3 min, Vector3 max) box, out Vector3 push)
+        /// <summary>A sphere given by its bounds against a box.</summary>
+        static bool SphereBox((Vector3 min, Vector3 max) s, (Vector3 min, Vector3 max) box, out Vector3 push)
         {
-            Vector3 c = s.transform.TransformPoint(s.center);
+            Vector3 c = (s.min + s.max) / 2;
             var p = new Vector3(Mathf.Clamp(c.x, box.min.x, box.max.x), Mathf.Clamp(c.y, box.min.y, box.max.y), Mathf.Clamp(c.z, box.min.z, box.max.z));
             Vector3 d = c - p;
-            float m = d.magnitude, r = s.WorldRadius;
+            float m = d.magnitude, r = (s.max.x - s.min.x) / 2;
             push = Vector3.zero;
             if (m >= r) return false;
             push = m < 1e-4f ? Vector3.up * r : d / m * (r - m);
