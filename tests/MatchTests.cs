@@ -47,6 +47,7 @@ public class MatchTests
     {
         using var play = new Play();
         play.Do("tap weaponCountAD");
+        DataManager.Instance().GetLevelExp(DataManager.Instance().GetRequiredExp(1) - 1);
         Start(play, alone: true);
         var player = PlayerController.Instance;
         string hud = play.Do("wait 1.4", "show");
@@ -63,10 +64,11 @@ public class MatchTests
         play.Do("release JoyStick 540 1260", "wait 1");
         Assert.True(player.isDefense);
         Assert.True(Camera.main.transform.position.y < camera + 0.5f);
-        play.Do("wait 118");
+        play.Do("wait 121");
         string settlement = play.Do("show");
         Assert.Contains("Settlement(Clone)/title", settlement);
         Assert.Contains("s_exp \"30\"", settlement);
+        Assert.Contains("NewLevel(Clone)/background (button)", settlement);
     }
 
     [Fact]
@@ -100,6 +102,11 @@ public class MatchTests
         using var play = new Play();
         Start(play, alone: true);
         var player = PlayerController.Instance;
+        play.Do("wait 2");
+        Vector3 settled = Camera.main.transform.position;
+        MessageManager.Instance().Dispatcher(new EventData(GameEvent.Camera_Shake, null));
+        play.Do("wait 0.1");
+        Assert.NotEqual(settled, Camera.main.transform.position);
         float x = player.transform.position.x;
         player.Repel(player.transform.position + new Vector3(-0.1f, 0, 0), 1);
         play.Do("wait 0.1");
@@ -108,13 +115,11 @@ public class MatchTests
         bot.gameObject.SetActive(true);
         foreach (var w in player.allWeapons) w.hp = 1;
         var mine = player.allWeapons.ToList();
-        Vector3 camera = Camera.main.transform.position;
         bot.transform.position = player.transform.position;
         for (int i = 0; i < 50 && mine.All(player.allWeapons.Contains); i++) play.Do("wait 0.02");
         Assert.Contains(mine, w => !player.allWeapons.Contains(w));
         Assert.Contains("sound: Ping", play.Do("show"));
         Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Spark") && p.transform.position.y < 50);
-        Assert.NotEqual(camera, Camera.main.transform.position);
     }
 
     [Fact]
