@@ -6,17 +6,32 @@ using Xunit;
 public class MatchTests
 {
     /// <summary>From the menu: play, a mode, start, until the match has loaded; alone, with the
-    /// bots, barriers and ice balls taken off the field.</summary>
+    /// bots taken off the field before their first frame, then the barriers and ice balls, and a
+    /// fresh set of weapons for the player in case a barrier placed on it knocked its first ones
+    /// loose.</summary>
     static string Start(Play play, string mode = null, bool alone = false)
     {
         string said = play.Do("tap playBtn", "wait 1");
         if (mode != null) said += play.Do("tap " + mode);
-        said += play.Do("tap startBtn", "show", "wait 0.1");
+        said += play.Do("tap startBtn", "show");
+        while (FruitManager.Instance == null) said += play.Do("wait 0.02");
         if (alone)
-            foreach (var go in FruitManager.Instance.allPlayerBase.OfType<BotController>().Select(b => b.gameObject)
-                .Concat(Object.FindObjectsOfType<Collider>().Select(c => c.gameObject).Where(g => g.layer == 15 || g.layer == 17)).ToList())
-                go.SetActive(false);
+            foreach (var bot in FruitManager.Instance.allPlayerBase.OfType<BotController>()) bot.gameObject.SetActive(false);
+        said += play.Do("wait 0.1");
+        if (!alone) return said;
+        foreach (var go in Object.FindObjectsOfType<Collider>().Select(c => c.gameObject).Where(g => g.layer == 15 || g.layer == 17).ToList())
+            go.SetActive(false);
+        PlayerController.Instance.InitialWeapon();
         return said;
+    }
+
+    /// <summary>Puts a character taken off the field back, away from the player; its first frame
+    /// gives it its weapons.</summary>
+    static void Back(Play play, PlayerBase p)
+    {
+        p.transform.position = PlayerController.Instance.transform.position + new Vector3(6, 0, 6);
+        p.gameObject.SetActive(true);
+        play.Do("wait 0.02");
     }
 
     static BotController Bot(int i = 0) => FruitManager.Instance.allPlayerBase.OfType<BotController>().ElementAt(i);
@@ -80,7 +95,7 @@ public class MatchTests
         int before = player.allWeapons.Count;
         var weak = Bot(1);
         var strong = Bot(0);
-        weak.gameObject.SetActive(true);
+        Back(play, weak);
         KeepWeapons(weak, 4);
         weak.transform.position = Held(player)[0].transform.position;
         string said = play.Do("wait 0.04", "show");
@@ -88,7 +103,7 @@ public class MatchTests
         Assert.Contains("KillTip(Clone)(Clone)/victim \"" + weak.playerName + "\"", said);
         Assert.Contains("murderer \"" + player.playerName + "\"", said);
         Assert.Equal(before + 5, player.allWeapons.Count);
-        strong.gameObject.SetActive(true);
+        Back(play, strong);
         KeepWeapons(strong, 5);
         strong.transform.position = Held(player)[0].transform.position;
         play.Do("wait 0.04");
@@ -112,7 +127,7 @@ public class MatchTests
         play.Do("wait 0.1");
         Assert.True(player.transform.position.x > x);
         var bot = Bot();
-        bot.gameObject.SetActive(true);
+        Back(play, bot);
         foreach (var w in player.allWeapons) w.hp = 1;
         var mine = player.allWeapons.ToList();
         bot.transform.position = player.transform.position;
@@ -181,8 +196,8 @@ public class MatchTests
         var item = Placed()[0];
         var player = PlayerController.Instance;
         player.gameObject.SetActive(true);
-        player.transform.position += item.transform.position - Held(player)[0].transform.position;
-        play.Do("wait 1");
+        item.transform.position = Held(player)[0].transform.position;
+        play.Do("wait 0.1");
         Assert.True(item == null);
         Assert.NotNull(player.transform.Find("Effect_" + (int)item.itemType + "(Clone)(Clone)"));
     }
@@ -207,7 +222,7 @@ public class MatchTests
         using var play = new Play();
         DataManager.Instance().GetRankExp(90);
         int reward = DataManager.Instance().GetRankReward(0);
-        Start(play, "rankModeBtn");
+        Start(play, "rankModeBtn", alone: true);
         foreach (var bot in FruitManager.Instance.allPlayerBase.OfType<BotController>().ToList()) bot.Die();
         string said = play.Do("wait 3", "show");
         Assert.Contains("s_exp \"100\"", said);
@@ -222,7 +237,7 @@ public class MatchTests
         using var play = new Play();
         DataManager.Instance().GetWeapon(7);
         DataManager.Instance().EquipWeapon(7);
-        Start(play, "rankModeBtn");
+        Start(play, "rankModeBtn", alone: true);
         Assert.All(FruitManager.Instance.allPlayerBase.OfType<BotController>(), b => Assert.InRange(b.weaponIndex, 0, 20));
         Assert.Equal(7, PlayerController.Instance.weaponIndex);
     }
@@ -237,11 +252,12 @@ public class MatchTests
         Assert.Equal(4, all.Select(p => p.team).Distinct().Count());
         var player = PlayerController.Instance;
         var rival = all.First(p => p.team != player.team);
-        rival.gameObject.SetActive(true);
+        Back(play, rival);
         KeepWeapons(rival, 4);
         rival.transform.position = Held(player)[0].transform.position;
         play.Do("wait 0.04");
         Assert.False(rival.gameObject.activeInHierarchy);
+        player.transform.position = new Vector3(8, 0, 8);
         Assert.Equal(50, player.team.score);
         Assert.Contains("HUD/rank/0 \"50\"", play.Do("show"));
         var walls = FruitManager.Instance.wall_L.position;
