@@ -177,7 +177,6 @@ namespace UnityEngine
                 {
                     WaitForSeconds _ => Time.time >= c.until - 1e-4f,
                     AsyncOperation op => op.isDone,
-                    Coroutine other => other.done,
                     _ => c.frame < Time.frameCount,
                 };
                 if (ready) Step(c);

@@ -185,11 +185,6 @@ namespace UnityEngine
             return f;
         }
 
-        internal static object Call(MonoBehaviour mb, string name, object arg = null)
-        {
-            object result = Find(mb.GetType(), name)?.Invoke(mb, arg);
-            if (result is IEnumerator e && (name == "Start" || name == "Awake")) mb.StartCoroutine(e);
-            return result;
-        }
+        internal static object Call(MonoBehaviour mb, string name, object arg = null) => Find(mb.GetType(), name)?.Invoke(mb, arg);
     }
 }

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force }
 
     public class Collision
     {
@@ -73,16 +73,7 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         internal Vector3 force;
 
-        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: force += f; break;
-                case ForceMode.Acceleration: force += f * m_Mass; break;
-                case ForceMode.Impulse: velocity += f / m_Mass; break;
-                default: velocity += f; break;
-            }
-        }
+        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) => force += f;
 
         /// <summary>A force (ForceMode.Force, Unity's default) away from the centre, falling off linearly to zero at the radius.</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
