@@ -232,13 +232,19 @@ public class MatchTests
     }
 
     [Fact]
-    public void Rank_bots_follow_the_players_weapon_tier()
+    public void Rank_bots_follow_the_players_weapon_tier_and_are_upgraded_at_rank_six()
     {
         using var play = new Play();
         DataManager.Instance().GetWeapon(7);
         DataManager.Instance().EquipWeapon(7);
+        for (int i = 0; i < 6; i++) DataManager.Instance().GetRankExp(100);
+        Assert.Equal(6, DataManager.Instance().GetPlayerRank());
         Start(play, "rankModeBtn", alone: true);
-        Assert.All(FruitManager.Instance.allPlayerBase.OfType<BotController>(), b => Assert.InRange(b.weaponIndex, 0, 20));
+        Assert.All(FruitManager.Instance.allPlayerBase.OfType<BotController>(), b =>
+        {
+            Assert.InRange(b.weaponIndex, 5, 8);
+            Assert.Equal((int)(DataManager.Instance().GetWeaponValue(b.weaponIndex).attack * 1.5f), b.weaponValue.attack);
+        });
         Assert.Equal(7, PlayerController.Instance.weaponIndex);
     }
 
