@@ -91,11 +91,11 @@ public class Data
 
         StreamReader sr = new StreamReader(FileName);
         string jsonStr = sr.ReadToEnd();
+        sr.Close();
+        sr.Dispose();
         // The incoming t only seeds the default file; the value returned is always the one freshly
         // parsed from disk.
         t = LitJson.JsonMapper.ToObject<T>(jsonStr);
-        sr.Close();
-        sr.Dispose();
 		return t;
 	}
 }

@@ -7,6 +7,7 @@
  * Update_Config events.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using LitJson;
 using DG.Tweening;
@@ -38,8 +39,8 @@ public class DataManager
 
         TextAsset text = Resources.Load<TextAsset>("CustomConfigFile/WeaponValue");
         string str = text.text;
-        // Every stat arrives as a string. It is converted below with int.Parse or float.Parse,
-        // which throw if a field is empty or non-numeric.
+        // Every stat arrives as a string. It is converted below with int.Parse or float.Parse (dot
+        // decimals on any locale), which throw if a field is empty or non-numeric.
         wv = JsonMapper.ToObject<WEE[]>(str);
         wvm = new WeaponValueManager();
         wvm.dataArray = new List<WeaponValue>();
@@ -55,8 +56,8 @@ public class DataManager
             mwv.endurance_2 = int.Parse(wv[i].endurance_2);
             mwv.levelupPrice_1 = int.Parse(wv[i].levelupPrice_1);
             mwv.levelupPrice_2 = int.Parse(wv[i].levelupPrice_2);
-            mwv.moveSpeed = float.Parse(wv[i].moveSpeed);
-            mwv.rotationSpeed = float.Parse(wv[i].rotationSpeed);
+            mwv.moveSpeed = float.Parse(wv[i].moveSpeed, CultureInfo.InvariantCulture);
+            mwv.rotationSpeed = float.Parse(wv[i].rotationSpeed, CultureInfo.InvariantCulture);
             wvm.dataArray.Add(mwv);
         }
         gameConfig = Resources.Load<GameConfig>(string.Format("CustomConfigFile/{0}", typeof(GameConfig).ToString()));
@@ -110,12 +111,12 @@ public class DataManager
     /// becomes 5400.
     /// </summary>
     public void UpdateForce(EventData eventData) {
-        dataHolder.force = (int)float.Parse(eventData.Args2.ToString());
+        dataHolder.force = (int)float.Parse(eventData.Args2.ToString(), CultureInfo.InvariantCulture);
         SaveData();
     }
 
     public void UpdateBaseSpeed(EventData eventData) {
-        dataHolder.baseSpeed = (int)float.Parse(eventData.Args1.ToString());
+        dataHolder.baseSpeed = (int)float.Parse(eventData.Args1.ToString(), CultureInfo.InvariantCulture);
         SaveData();
     }
 
@@ -406,13 +407,13 @@ public class DataManager
     /// <summary>
     /// Level experience is cumulative and never reset. Starting at level 0 with levelExperience[1]
     /// = 100, a total of 90 plus 20 gives 110, which reaches 100 and moves the player to level 1. A
-    /// single call raises the level by at most one.
+    /// single call raises the level by at most one, and never past topPlayerLevel.
     /// </summary>
     public void GetLevelExp(int num)
     {
         dataHolder.levelExp += num;
         //检测是否升级
-        if (dataHolder.levelExp >= gameConfig.levelExperience[GetPlayerLevel() + 1])
+        if (dataHolder.level < dataHolder.topPlayerLevel && dataHolder.levelExp >= gameConfig.levelExperience[GetPlayerLevel() + 1])
         {
             dataHolder.level++;
             //显示升级提示
@@ -428,8 +429,8 @@ public class DataManager
         dataHolder.rankExp += num;
         // Overflow carries over: 90 plus 30 gives 20 at the next rank. The gold reward is read
         // after the increment, so it uses the new rank's entry. As with levels, at most one rank
-        // is gained per call.
-        if (dataHolder.rankExp >= 100f)
+        // is gained per call, and none past topPlayerRank.
+        if (dataHolder.rankExp >= 100f && dataHolder.rank < dataHolder.topPlayerRank)
         {
             dataHolder.rankExp -= 100;
             dataHolder.rank++;

@@ -16,12 +16,16 @@ public class GlobalManager : MonoBehaviour
 
     private void Awake()
     {
-        // Only the first instance persists across scenes; later copies remain and still reset the
-        // time scale.
+        // Only the first instance persists across scenes; later copies are destroyed (with their
+        // SoundManager) and still reset the time scale.
         if (Instance == null)
         {
             Instance = this;
             DontDestroyOnLoad(this);
+        }
+        else
+        {
+            Destroy(gameObject);
         }
         Time.timeScale = 1;
         doubleGoldClick = true;

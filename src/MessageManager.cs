@@ -41,8 +41,9 @@ public class MessageManager
         // Events with no registered listeners are ignored without error.
         if (listeners.TryGetValue(evt.Type, out tempListeners))//TryGetValue:获取相应的值(参数(Key值，out value输出值))
         {
-            // The listener list is walked live, so a listener that adds or removes listeners for
-            // the same event during dispatch shifts which ones run.
+            // A copy is walked, so a listener that adds or removes listeners for the same event
+            // during dispatch shifts none of the others.
+            tempListeners = new List<EventListenerDelegate>(tempListeners);
             for (int i = 0; i < tempListeners.Count; i++)//遍历方法集合
             {
                 try//尝试执行以下语句:

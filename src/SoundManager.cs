@@ -67,8 +67,8 @@ public class SoundManager : MonoBehaviour {
             source.Play();
             if (!isLoop)
             {          
-                // A one-shot source goes back to the free list after its clip length; looping
-                // sources are never handed back.
+                // A one-shot source goes back to the free list once it has stopped playing (a lower
+                // pitch plays longer than the clip); looping sources are never handed back.
                 StartCoroutine("AudioSourceRecircle", source);     
             }
         }
@@ -77,7 +77,9 @@ public class SoundManager : MonoBehaviour {
     IEnumerator AudioSourceRecircle(AudioSource source)
     {
         yield return new WaitForSeconds(source.clip.length);
-        freeAudios.Add(source);
+        // A source paused by turning the sound off is not free until it has resumed and finished.
+        while (source.isPlaying || !isSound) yield return null;
+        if (!freeAudios.Contains(source)) freeAudios.Add(source);
     }
 
     AudioSource GetAudioSource()
@@ -102,9 +104,8 @@ public class SoundManager : MonoBehaviour {
     {
         AllSoundPause();
         GetComponents<AudioSource>(allAudios);
-        // freeAudios becomes the same list object as allAudios, so later GetComponents refills
-        // also change the free list.
-        freeAudios = allAudios;
+        // A copy: later GetComponents refills of allAudios leave the free list alone.
+        freeAudios = new List<AudioSource>(allAudios);
     }
 
     public void UpdateVolume(float num)
@@ -156,9 +157,8 @@ public class SoundManager : MonoBehaviour {
         GetComponents<AudioSource>(allAudios);
         foreach (var source in allAudios)
         {           
-                // Play restarts every source, including finished one-shots, not only those that
-                // were paused.
-                source.Play();
+                // Only paused sources go on; finished one-shots stay silent.
+                source.UnPause();
         }
     }
 

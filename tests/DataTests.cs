@@ -1,5 +1,6 @@
 // The rules the menu rests on: DataManager's experience, rank, gold and weapon columns, and the
 // save file (Data) that keeps them across a restart.
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -22,6 +23,9 @@ public class DataTests
         data.GetLevelExp((second - first) / 2);
         Assert.Equal(0.5f, data.GetCurrentLevelExpPercent(), 2);
         Assert.Equal(first, data.GetLastLevelExp());
+        for (int i = 0; i < 12; i++) data.GetLevelExp(data.GetRequiredExp(19));
+        Assert.Equal(8, data.GetPlayerLevel());
+        Assert.Equal(second, ConfigManager<GameConfig>.GetInstance.ReadConfig().levelExperience[2]);
     }
 
     [Fact]
@@ -37,6 +41,8 @@ public class DataTests
         Assert.Equal(1, data.GetPlayerRank());
         Assert.Equal(20, data.GetCurrentRankExp());
         Assert.Equal(reward, data.GetIntGold());
+        for (int i = 0; i < 20; i++) data.GetRankExp(100);
+        Assert.Equal(19, data.GetPlayerRank());
     }
 
     [Fact]
@@ -55,9 +61,15 @@ public class DataTests
     [Fact]
     public void Weapon_stats_pick_the_column_of_the_level()
     {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         using var play = new Play();
         var data = DataManager.Instance();
         var row = data.GetWeaponValue(5);
+        Assert.Equal(3.5f, row.moveSpeed);
+        MessageManager.Instance().Dispatcher(new EventData(GameEvent.Update_Config, "3.5", "5400.7"));
+        Assert.Equal((3f, 5400f), (data.GetBaseSpeed(), data.GetForce()));
+        CultureInfo.CurrentCulture = culture;
         Assert.Equal(21, data.GetWeaponCount());
         Assert.Equal(new[] { row.attack, row.attack_1, row.attack_2, 0 }, new[] { 0, 1, 2, 3 }.Select(l => data.GetWeaponAttack(5, l)));
         Assert.Equal(new[] { row.endurance, row.endurance_1, row.endurance_2, 0 }, new[] { 0, 1, 2, 3 }.Select(l => data.GetWeaponEndurance(5, l)));

@@ -63,12 +63,17 @@ public class MenuTests
     public void Sound_button_switches_sprite_and_music()
     {
         using var play = new Play();
-        string screen = play.Do("tap sound", "show");
+        play.Do("wait 0.1", "tap rightBtn");
+        DataManager.Instance().UpdateGold(250);
+        string screen = play.Do("wait 1", "tap sound", "show");
         Assert.Contains("Head/sound [main_btn_soundoff1]", screen);
         Assert.DoesNotContain("sound: MenuBGM", screen);
         screen = play.Do("tap sound", "show");
         Assert.Contains("Head/sound [main_btn_soundon1]", screen);
         Assert.Contains("sound: MenuBGM (loop)", screen);
+        Assert.DoesNotContain("sound: GetGold", screen);
+        play.Do("tap playBtn", "wait 1", "tap startBtn", "wait 1", "tap HUD/exit", "tap Pause(Clone)/exit", "wait 0.1");
+        Assert.Contains("sound: MenuBGM (loop)", play.Do("tap sound", "tap sound", "tap rightBtn", "show"));
     }
 
     [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for Unity's assets and small engine services: TextAsset, textures and sprites, meshes,
-// materials, audio (no sound device: a source plays for its clip's length), particles, camera,
+// materials, audio (no sound device: a source plays for its clip's length over its pitch), particles, camera,
 // canvas, Debug, Application, Screen, PlayerPrefs, the inspector attributes and the Android bridge.
 using System;
 using System.Collections.Generic;
@@ -43,10 +43,11 @@ namespace UnityEngine
         public float pitch { get; set; } = 1;
         public bool loop { get; set; }
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
-        float end = -1;
-        internal bool isPlaying => clip != null && end >= 0 && (loop || Time.unscaledTime < end);
-        public void Play() => end = clip == null ? -1 : Time.unscaledTime + clip.length;
-        public void Pause() => end = -1;
+        float end = -1, left = -1;
+        public bool isPlaying => clip != null && end >= 0 && (loop || Time.unscaledTime < end);
+        public void Play() { left = -1; end = clip == null ? -1 : Time.unscaledTime + clip.length / pitch; }
+        public void Pause() { if (isPlaying) left = Math.Max(0, end - Time.unscaledTime); end = -1; }
+        public void UnPause() { if (left >= 0) end = Time.unscaledTime + left; left = -1; }
     }
 
     public static class AudioListener { public static float volume { get; set; } = 1; }

@@ -269,6 +269,7 @@ namespace UnityEngine
             }
             Host.Print("[scene] " + name);
             Guard(build);
+            FlushDestroys();
         }
     }
 }
