@@ -35,8 +35,9 @@ public class ModeController : PanelBase {
         AddVocalButtonListener(startBtn, OnClickStart);
         allRank = ResourcesManager.Instance().gameResources.rankIcon_S;
         ResourcesManager.Instance().GetRankIcon(rankIcon, 0.6f);
-        // Normal is only highlighted here; gameMode is not set until a mode button is clicked.
+        // Normal is highlighted and set as the mode here; a mode button changes it.
         normalBtn.Select();
+        GlobalManager.Instance.gameMode = GameMode.Normarl;
 
        
 
