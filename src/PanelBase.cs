@@ -148,13 +148,13 @@ public class PanelBase : MonoBehaviour
         if (endValue < startValue)
         {
             // When the target is lower, the bar is read as wrapping past full: it fills to 1, then
-            // runs from 0 up to endValue-1 over half the duration each.
+            // runs from 0 up to endValue over half the duration each.
             sequence.Append(DOTween.To((value)
                 => { slider.value = value; }
                 , startValue, 1, duration/2));
             sequence.Append(DOTween.To((value)
                 =>{slider.value = value;}
-                ,0,endValue-1, duration/2));
+                ,0,endValue, duration/2));
         }
         else
         {
@@ -237,8 +237,7 @@ public class PanelBase : MonoBehaviour
         }
         else
         {
-            // With both x and y set, y is placed on the local z axis.
-            tweener = trans.DOLocalMove(new Vector3(x, 0, y), duration);
+            tweener = trans.DOLocalMove(new Vector3(x, y, 0), duration);
         }
         
             tweener.SetAutoKill(false);

@@ -318,6 +318,19 @@ public class MatchTests
     }
 
     [Fact]
+    public void Settlement_slider_ends_at_the_new_levels_progress_after_a_level_up()
+    {
+        using var play = new Play();
+        DataManager.Instance().GetLevelExp(DataManager.Instance().GetRequiredExp(2) - 1);
+        Start(play, alone: true);
+        play.Do("wait 10");
+        PlayerController.Instance.Die();
+        play.Do("wait 5");
+        Assert.Equal(2, DataManager.Instance().GetPlayerLevel());
+        Assert.Equal(DataManager.Instance().GetCurrentLevelExpPercent(), float.Parse(play.Line("processBar/slider").Split('=')[1]), 2);
+    }
+
+    [Fact]
     public void Progress_after_a_match_survives_a_restart_of_the_program()
     {
         string data;
