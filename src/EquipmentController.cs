@@ -354,6 +354,10 @@ public class EquipmentController : PanelBase
             {
                 buy.interactable = true;
             }
+            else
+            {
+                buy.interactable = false;
+            }
             equip.interactable = false;
             own.SetActive(false);
         }
@@ -413,12 +417,13 @@ public class EquipmentController : PanelBase
         RemoveVocalButtonListener(equip);
         price.gameObject.SetActive(true);
         fruitPrice.gameObject.SetActive(false);
-        // The buy listener set here is replaced again by SetUIState the next time weapon values
-        // are refreshed.
+        // The buy listener set here is replaced at once by SetUIState through ShowWeaponValue,
+        // which also sets the buy sprite and state for the shown weapon.
         AddVocalButtonListener(left, PreviousWeapon, "Click");
         AddVocalButtonListener(right, NextWeapon, "Click");
         AddVocalButtonListener(buy, BuyWeapon, "Click");
         AddVocalButtonListener(equip, EquipWeapon, "Click");
+        ShowWeaponValue();
         buff.SetActive(false);
 
         // 隐藏广告观看提示UI
@@ -643,6 +648,9 @@ public class EquipmentController : PanelBase
     // 更新商店界面的UI
     private void UpdateUI(EventData eventData)
     {
+        //获取索引值，以便判断是否要显示广告（下一等级）
+        weaponADIndex = DataManager.Instance().GetBestWeapon() + 1;
+        fruitADIndex = DataManager.Instance().GetBestFruit() + 1;
         if (isShowFruit)
         {
             ShowFruit();
@@ -651,8 +659,5 @@ public class EquipmentController : PanelBase
         {
             ShowWeaponValue();
         }
-        //获取索引值，以便判断是否要显示广告（下一等级）
-        weaponADIndex = DataManager.Instance().GetBestWeapon() + 1;
-        fruitADIndex = DataManager.Instance().GetBestFruit() + 1;
     }
 }

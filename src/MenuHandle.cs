@@ -36,6 +36,10 @@ public class MenuHandle : MonoBehaviour {
 
     }
 
+    void OnDestroy () {
+        MessageManager.Instance().RemoveEventListener(GameEvent.UPdate_EquippedWeapon, ChangeWeapon);
+    }
+
 
      void Update () {
         // Degrees per frame, so the spin speed follows the frame rate.

@@ -35,6 +35,12 @@ public class PanelTests
         play.Do("tap equipBtn");
         Assert.Equal(1, DataManager.Instance().GetPlayerWeapon());
         Assert.Contains("mesh=Weapon001", play.Do("show MenuHandle/W3"));
+        play.Do("tap fruitTab", "tap nextBtn", "tap weaponTab");
+        Assert.Contains("bottom/buyBtn [item_btn_levelup1] (button: not interactable)", play.Do("show"));
+        var oldRing = Object.FindObjectsOfType<MenuHandle>().Single().allWeapons[3].GetComponent<MeshFilter>();
+        play.Do("tap exit", "wait 1", "tap playBtn", "wait 1", "tap startBtn", "wait 2", "tap HUD/exit", "tap Pause(Clone)/exit", "wait 1");
+        Assert.Contains("mesh=Weapon000", play.Do("tap equipmentBtn", "wait 1", "tap equipBtn", "show MenuHandle/W3"));
+        Assert.Equal("Weapon001", oldRing.mesh.name);
     }
 
     [Fact]
