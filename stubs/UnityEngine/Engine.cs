@@ -145,6 +145,11 @@ namespace UnityEngine
             foreach (var c in coroutines.Where(c => c.owner == owner && c.root == routine)) c.done = true;
         }
 
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine)
+        {
+            foreach (var c in coroutines.Where(c => c.owner == owner && c == routine)) c.done = true;
+        }
+
         static void Step(Coroutine c)
         {
             c.frame = Time.frameCount;
@@ -186,6 +191,15 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour mb, string name, float time, float repeat) =>
             invokes.Add((mb, name, Time.time + time, repeat));
+
+        internal static bool IsInvoking(MonoBehaviour mb, string name) => invokes.Any(i => i.mb == mb && i.name == name);
+
+        /// <summary>Cancelled invokes lose their owner, so a tick walking the list skips and drops them.</summary>
+        internal static void CancelInvoke(MonoBehaviour mb, string name)
+        {
+            for (int i = 0; i < invokes.Count; i++)
+                if (invokes[i].mb == mb && invokes[i].name == name) invokes[i] = (null, name, 0, 0);
+        }
 
         static void TickInvokes()
         {

@@ -145,8 +145,11 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value) =>
             StartCoroutine((IEnumerator)Messages.Call(this, methodName, value));
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
+        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 
     public class ScriptableObject : Object
