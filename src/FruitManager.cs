@@ -122,7 +122,8 @@ public class FruitManager : MonoBehaviour
 		timer += Time.deltaTime;
 		UpdateTime (timer);
 		//游戏时间到，发结算事件
-		if (timer > gameTime && !isOver) {
+		// Scheduled once: isOver is only set when the settlement opens, 0.2 s later.
+		if (timer > gameTime && !isOver && !IsInvoking ("ShowSettlement")) {
 			Invoke ("ShowSettlement", 0.2f);
 		}
 	}
@@ -524,11 +525,12 @@ public class FruitManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the revived character back into all three collections, then sends Add_Player and a
-	/// capacity update so listeners can refresh.
+	/// Puts the revived character back into all three collections and the alive count, then sends
+	/// Add_Player and a capacity update so listeners can refresh.
 	/// </summary>
 	private void Revive(EventData eventData)
 	{
+		aliveCount++;
 		((GameObject)eventData.Args1).SetActive (true);
 		allPlayers.Add ((GameObject)eventData.Args1);
 		allPlayerBase.Add (((GameObject)eventData.Args1).GetComponent<PlayerBase> ());

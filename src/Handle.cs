@@ -96,9 +96,10 @@ public class Handle : MonoBehaviour
 	{
 		if (pb.hidenWeapon.Count > 0) 
 		{
-			// 0.017453292 converts degrees to radians. With hidden weapons the divisor also
-			// subtracts one, e.g. 10 weapons with 2 hidden gives 360/7 degrees.
-			anglePerWeapon = 360f / (pb.allWeapons.Count - pb.hidenWeapon.Count-1) * 0.017453292f;
+			// 0.017453292 converts degrees to radians. While any weapon is hidden PlayerBase shows
+			// exactly 30 (it hides each one past 30 and shows one again for each loss), so the ring
+			// has 30 slots; the counts here are read halfway through such a change.
+			anglePerWeapon = 360f / 30 * 0.017453292f;
 		} 
 		else 
 		{

@@ -24,10 +24,10 @@ public class IceBall : MonoBehaviour
 	{
 		if(!active)
 		{
-			// The first collision only arms the ball and pushes it away from the contact point;
+			// The first collision only arms the ball and pushes it away from what it hit;
 			// only later contacts with a character freeze it.
 			active = true;
-			Vector3 forceDirection = (collision.transform.position - transform.position).normalized;
+			Vector3 forceDirection = (transform.position - collision.transform.position).normalized;
 			rigidbody.AddForce(forceDirection * 200, ForceMode.Force);
 		}
 		else

@@ -79,8 +79,12 @@ public class MatchTests
         play.Do("release JoyStick 540 1260", "wait 1");
         Assert.True(player.isDefense);
         Assert.True(Camera.main.transform.position.y < camera + 0.5f);
+        int shown = 0, ended = 0;
+        MessageManager.Instance().AddEventListener(GameEvent.Show_Settlement, e => shown++);
+        MessageManager.Instance().AddEventListener(GameEvent.Game_End, e => ended++);
         play.Do("wait 121");
         string settlement = play.Do("show");
+        Assert.Equal((1, 1), (shown, ended));
         Assert.Contains("Settlement(Clone)/title", settlement);
         Assert.Contains("s_exp \"30\"", settlement);
         Assert.Contains("NewLevel(Clone)/background (button)", settlement);
@@ -117,7 +121,14 @@ public class MatchTests
         using var play = new Play();
         Start(play, alone: true);
         var player = PlayerController.Instance;
+        while (player.allWeapons.Count < 32) player.GetKillReward();
+        var lost = player.allWeapons[0];
+        player.LoseWeapon(lost);
+        lost.gameObject.SetActive(false);
         play.Do("wait 2");
+        var ring = player.allWeapons.Where(w => w.gameObject.activeInHierarchy).Select(w => w.transform.localPosition).ToList();
+        Assert.Equal(30, ring.Count);
+        Assert.All(ring, a => Assert.Single(ring, b => (a - b).magnitude < player.handle.radius / 10));
         Vector3 settled = Camera.main.transform.position;
         MessageManager.Instance().Dispatcher(new EventData(GameEvent.Camera_Shake, null));
         play.Do("wait 0.1");
@@ -200,6 +211,9 @@ public class MatchTests
         play.Do("wait 0.1");
         Assert.True(item == null);
         Assert.NotNull(player.transform.Find("Effect_" + (int)item.itemType + "(Clone)(Clone)"));
+        var balls = Object.Instantiate(Resources.Load<GameObject>("Scenes/GameScene/IceBalls")).GetComponentsInChildren<IceBall>();
+        play.Do("wait 0.5");
+        Assert.All(balls, b => Assert.True(new Vector2(b.transform.position.x, b.transform.position.z).magnitude > new Vector2(10, 10).magnitude));
     }
 
     [Fact]
@@ -253,6 +267,7 @@ public class MatchTests
     {
         using var play = new Play();
         Start(play, "teamBtn", alone: true);
+        int rank = FruitManager.Instance.GetRank();
         var all = FruitManager.Instance.allPlayerBase;
         Assert.Equal(12, FruitManager.Instance.allPlayers.Count);
         Assert.Equal(4, all.Select(p => p.team).Distinct().Count());
@@ -269,6 +284,7 @@ public class MatchTests
         var walls = FruitManager.Instance.wall_L.position;
         play.Do("wait 5.1");
         Assert.True(rival.gameObject.activeInHierarchy);
+        Assert.Equal(rank, FruitManager.Instance.GetRank());
         Assert.True(rival.allWeapons.Count > 4);
         Assert.Contains(rival, FruitManager.Instance.allPlayerBase);
         Assert.Equal(walls, FruitManager.Instance.wall_L.position);
