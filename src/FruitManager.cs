@@ -397,9 +397,10 @@ public class FruitManager : MonoBehaviour
 	/// </summary>
 	private void UpdateTime(float t)
 	{
-		if (t - lastTime > 1) 
+		if (t - lastTime > 1 && !isOver) 
 		{		
-			// Sends remaining time about once per second, e.g. 120 - 45.3 s shows "01:14".
+			// Sends remaining time about once per second until the match is over, e.g. 120 - 45.3 s
+			// shows "01:14".
 			eventData = new EventData (GameEvent.Update_Time, TimeFormat (gameTime-t));
 			MessageManager.Instance ().Dispatcher (eventData);
 			lastTime = t;

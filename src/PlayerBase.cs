@@ -216,6 +216,11 @@ public class PlayerBase : MonoBehaviour
     /// </summary>
     protected void TurnOffDefense()
     {
+        // Only a defense that is on is left, so the weapons lose only a bonus they were given.
+        if (!isDefense)
+        {
+            return;
+        }
         isDefense = false;
         foreach (WeaponBase wb in allWeapons)
         {

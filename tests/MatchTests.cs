@@ -85,6 +85,7 @@ public class MatchTests
         play.Do("wait 121");
         string settlement = play.Do("show");
         Assert.Equal((1, 1), (shown, ended));
+        Assert.DoesNotContain("HUD/time \"00:-", settlement);
         Assert.Contains("Settlement(Clone)/title", settlement);
         Assert.Contains("s_exp \"30\"", settlement);
         Assert.Contains("NewLevel(Clone)/background (button)", settlement);
@@ -182,6 +183,7 @@ public class MatchTests
         int endurance = w.weaponValue.endurance;
         play.Do("press JoyStick 540 960");
         int moving = w.hp;
+        Assert.Equal(endurance, moving);
         play.Do("release JoyStick 540 960");
         Assert.True(player.isDefense);
         Assert.Equal(moving + endurance / 2, w.hp);
