@@ -43,6 +43,7 @@ public class BotDetector : MonoBehaviour
 				if (detectedObj.Count == 0) 
 				{
 					fruit.EnemyExit ();
+					defenseTime = 0;
 				}
 			}
 

@@ -177,11 +177,12 @@ public class FruitManager : MonoBehaviour
 			allTeams.Add (team);
 		}
 		allTeams [0].skinIndex = PlayerController.Instance.skinIndex;
+		// Three distinct skins from 0..7, drawn once, one per bot team; team 0 keeps the player's
+		// skin.
+		int[] skins=Tool.GetRandomNumbersArray(0,8,3);
 		for (int i = 1; i < allTeams.Count; i++) 
 		{						
-			// Draws three distinct skins from 0..8, one per bot team; team 0 keeps the player's
-			// skin.
-			allTeams[i].skinIndex=Tool.GetRandomNumbersArray(0,8,3)[i-1];
+			allTeams[i].skinIndex=skins[i-1];
 		}
 		// Eleven bots plus the player make twelve characters, so i / teamCapacity gives four teams
 		// of three, e.g. index 7 goes to team 2.

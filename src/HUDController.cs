@@ -172,8 +172,8 @@ public class HUDController : PanelBase
             killTitle.sprite = ResourcesManager.Instance().gameResources.killTitle[(int)eventData.Args1 - 2];
         }
         ScaleFlash(killTitle.transform, Vector3.one * 2, 0.3f, 0.05f);
-        // Each call schedules another hide, so an earlier streak's timer can hide a newer title
-        // early.
+        // A newer title replaces the pending hide, so each title shows for its full two seconds.
+        CancelInvoke("HideKillTitle");
         Invoke("HideKillTitle", 2);
     }
 

@@ -26,6 +26,7 @@ public class PlayerBase : MonoBehaviour
     protected int weaponUpgrade;                //武器升级，0没有升级，1/2升级
     private EventData eventData;
     private Dictionary<Item.ItemType, GameObject> allEffects;
+    private Dictionary<Item.ItemType, Coroutine> buffTimers = new Dictionary<Item.ItemType, Coroutine>();
     public Color playerColor { get; set; }      //玩家的名称颜色          
     public Vector3 moveDir { get; set; }        //移动方向
     public int skinIndex { get; set; }          //皮肤索引
@@ -235,6 +236,11 @@ public class PlayerBase : MonoBehaviour
     public virtual void BuffOn(Item.ItemType type)
     {
         GameObject effect = GetEffectGO(type);//根据索引获取特效
+        // A repeat pickup restarts the buff: the pending timer of that type is dropped.
+        if (buffTimers.ContainsKey(type))
+        {
+            StopCoroutine(buffTimers[type]);
+        }
         switch (type)
         {
             case Item.ItemType.Damage://伤害收益加倍
@@ -245,9 +251,9 @@ public class PlayerBase : MonoBehaviour
                     // not to the previous value.
                     wb.attack += wb.weaponValue.attack;
                 }
-                // Every buff lasts 5 seconds; a repeat pickup starts another timer on the same
-                // shared effect object.
-                StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect,true, 5f));
+                // Every buff lasts 5 seconds from its last pickup, on the same shared effect
+                // object.
+                buffTimers[type] = StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect,true, 5f));
                 break;
             case Item.ItemType.Regeneration://持续恢复武器耐久度
                 foreach (WeaponBase wb in allWeapons)
@@ -258,7 +264,7 @@ public class PlayerBase : MonoBehaviour
                 }
                 effect.transform.localPosition = new Vector3(0.053f, 0, 0);
                 effect.GetComponent<ParticleSystem>().Play();
-                StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, true, 5f));
+                buffTimers[type] = StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, true, 5f));
                 break;
             case Item.ItemType.Attraction://增加吸附范围
                 effect.transform.localPosition = new Vector3(0, 0.008f, 0);
@@ -267,7 +273,7 @@ public class PlayerBase : MonoBehaviour
                 // Radius must be reapplied after setting the bonus, since the bonus only affects
                 // the next RangeIncrease.
                 weaponDetector.RangeIncrease();
-                StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, true, 5f));
+                buffTimers[type] = StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, true, 5f));
                 break;
             case Item.ItemType.Shield://武器获得举耐久度
                 effect.GetComponent<ParticleSystem>().Play();
@@ -276,7 +282,7 @@ public class PlayerBase : MonoBehaviour
                     wb.GetShield();
                 }
                 effect.transform.localPosition = new Vector3(0, 0.05f, 0);
-                StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, true, 5f));
+                buffTimers[type] = StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, true, 5f));
                 break;
             case Item.ItemType.Haste://增加移动速度
                 moveSpeed = hasteSpeed;
@@ -284,12 +290,12 @@ public class PlayerBase : MonoBehaviour
                 effect.SetActive(true);
                 // Haste uses an active/inactive effect rather than a particle system, so isPS is
                 // false.
-                StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, false, 5f));
+                buffTimers[type] = StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, false, 5f));
                 break;
             case Item.ItemType.Freeze://减速
                 moveSpeed = freezeSpeed;
                 effect.GetComponent<ParticleSystem>().Play();
-                StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, true, 5f));
+                buffTimers[type] = StartCoroutine(Tool.DelayToInvoke(BuffOff, type, effect, true, 5f));
                 break;
             default:
                 break;

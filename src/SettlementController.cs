@@ -281,10 +281,10 @@ public class SettlementController : PanelBase {
     }
     void SetReward()
     {
-        // Only non-rank modes swap in the level-up header; rank mode keeps whatever sprite
-        // rewardImg already has.
+        // Rank mode shows the rank reward header, the other modes the level-up header.
         switch (GlobalManager.Instance.gameMode) {
             case GameMode.Rank:
+                rewardImg.sprite = rankReward;
                 break;
             default:
                 rewardImg.sprite = levelReward;

@@ -126,7 +126,9 @@ public class WeaponBase : MonoBehaviour
         }
         go.GetComponent<WeaponBase>().hasBelonger = false;
         go.GetComponent<WeaponBase>().belonger = null;
-        go.GetComponent<Rigidbody>().AddExplosionForce(800, pos, 2);
+        // The force acts only at the next physics step, after the line below, so its centre is
+        // taken at the weapon's height to keep it level.
+        go.GetComponent<Rigidbody>().AddExplosionForce(800, new Vector3(pos.x, go.transform.position.y, pos.z), 2);
         // Vertical velocity is removed so the weapon slides outward instead of flying up.
         go.GetComponent<Rigidbody>().velocity = new Vector3(go.GetComponent<Rigidbody>().velocity.x, 0, go.GetComponent<Rigidbody>().velocity.z);
     }

@@ -19,9 +19,10 @@ public class WeaponDetector : MonoBehaviour
         transform.localPosition = Vector3.zero;
     }
 
-    private void OnTriggerEnter(Collider other)
+    private void OnTriggerStay(Collider other)
     {
-        // Only weapons on layer 10 that have fully come to rest can be picked up.
+        // Only weapons on layer 10 that have fully come to rest can be picked up; checked on every
+        // step of the overlap, so one that stops inside the sphere is picked up then.
         if(other.gameObject.layer == 10 && other.GetComponent<Rigidbody>().velocity == Vector3.zero)
         {
             belonger.GetWeapon(other.GetComponent<WeaponBase>());
