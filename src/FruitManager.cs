@@ -122,7 +122,8 @@ public class FruitManager : MonoBehaviour
 		timer += Time.deltaTime;
 		UpdateTime (timer);
 		//游戏时间到，发结算事件
-		if (timer > gameTime && !isOver) {
+		// Scheduled once: isOver is only set when the settlement opens, 0.2 s later.
+		if (timer > gameTime && !isOver && !IsInvoking ("ShowSettlement")) {
 			Invoke ("ShowSettlement", 0.2f);
 		}
 	}
@@ -176,11 +177,12 @@ public class FruitManager : MonoBehaviour
 			allTeams.Add (team);
 		}
 		allTeams [0].skinIndex = PlayerController.Instance.skinIndex;
+		// Three distinct skins from 0..7, drawn once, one per bot team; team 0 keeps the player's
+		// skin.
+		int[] skins=Tool.GetRandomNumbersArray(0,8,3);
 		for (int i = 1; i < allTeams.Count; i++) 
 		{						
-			// Draws three distinct skins from 0..8, one per bot team; team 0 keeps the player's
-			// skin.
-			allTeams[i].skinIndex=Tool.GetRandomNumbersArray(0,8,3)[i-1];
+			allTeams[i].skinIndex=skins[i-1];
 		}
 		// Eleven bots plus the player make twelve characters, so i / teamCapacity gives four teams
 		// of three, e.g. index 7 goes to team 2.
@@ -396,9 +398,10 @@ public class FruitManager : MonoBehaviour
 	/// </summary>
 	private void UpdateTime(float t)
 	{
-		if (t - lastTime > 1) 
+		if (t - lastTime > 1 && !isOver) 
 		{		
-			// Sends remaining time about once per second, e.g. 120 - 45.3 s shows "01:14".
+			// Sends remaining time about once per second until the match is over, e.g. 120 - 45.3 s
+			// shows "01:14".
 			eventData = new EventData (GameEvent.Update_Time, TimeFormat (gameTime-t));
 			MessageManager.Instance ().Dispatcher (eventData);
 			lastTime = t;
@@ -524,11 +527,12 @@ public class FruitManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the revived character back into all three collections, then sends Add_Player and a
-	/// capacity update so listeners can refresh.
+	/// Puts the revived character back into all three collections and the alive count, then sends
+	/// Add_Player and a capacity update so listeners can refresh.
 	/// </summary>
 	private void Revive(EventData eventData)
 	{
+		aliveCount++;
 		((GameObject)eventData.Args1).SetActive (true);
 		allPlayers.Add ((GameObject)eventData.Args1);
 		allPlayerBase.Add (((GameObject)eventData.Args1).GetComponent<PlayerBase> ());
