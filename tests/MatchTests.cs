@@ -317,35 +317,23 @@ public class MatchTests
     public void Settlement_credits_experience_and_gold_once_levels_up_pays_the_gold_ad_and_goes_back()
     {
         using var play = new Play();
-        DataManager.Instance().GetLevelExp(DataManager.Instance().GetRequiredExp(1) - 1);
+        DataManager.Instance().GetLevelExp(DataManager.Instance().GetRequiredExp(2) - 1);
         Start(play, alone: true);
-        play.Do("wait 2");
+        play.Do("wait 10");
         PlayerController.Instance.Die();
-        string said = play.Do("wait 3", "show");
+        string said = play.Do("wait 5", "show");
         Assert.Contains("Settlement(Clone)/title [settlement_pic_title_lost]", said);
         int exp = int.Parse(play.Line("s_exp").Split('"')[1]), gold = int.Parse(play.Line("s_gold").Split('"')[1]);
         Assert.InRange(exp, 1, 30);
         Assert.Equal(gold, DataManager.Instance().GetIntGold());
-        Assert.Equal(1, DataManager.Instance().GetPlayerLevel());
-        Assert.Contains("NewLevel(Clone)/icon [level_btn_level1]", said);
+        Assert.Equal(2, DataManager.Instance().GetPlayerLevel());
+        Assert.Equal(DataManager.Instance().GetCurrentLevelExpPercent(), float.Parse(play.Line("processBar/slider").Split('=')[1]), 2);
+        Assert.Contains("NewLevel(Clone)/icon [level_btn_level2]", said);
         Assert.Contains("rewardImg [settlement_pic_levelupreward]", play.Do("tap NewLevel(Clone)/background", "show"));
         Assert.Contains("successResult", play.Do("tap goldAD", "show"));
         Assert.Equal(2 * gold, DataManager.Instance().GetIntGold());
         Assert.Contains("[scene] Menu", play.Do("tap back_B", "wait 0.1"));
         Assert.Contains("goldNum \"" + 2 * gold + "\"", play.Do("show"));
-    }
-
-    [Fact]
-    public void Settlement_slider_ends_at_the_new_levels_progress_after_a_level_up()
-    {
-        using var play = new Play();
-        DataManager.Instance().GetLevelExp(DataManager.Instance().GetRequiredExp(2) - 1);
-        Start(play, alone: true);
-        play.Do("wait 10");
-        PlayerController.Instance.Die();
-        play.Do("wait 5");
-        Assert.Equal(2, DataManager.Instance().GetPlayerLevel());
-        Assert.Equal(DataManager.Instance().GetCurrentLevelExpPercent(), float.Parse(play.Line("processBar/slider").Split('=')[1]), 2);
     }
 
     [Fact]
