@@ -1,6 +1,7 @@
 // Stand-in for Unity's assets and small engine services: TextAsset, textures and sprites, meshes,
-// materials, audio (no sound device: a source plays for its clip's length over its pitch), particles, camera,
-// canvas, Debug, Application, Screen, PlayerPrefs, the inspector attributes and the Android bridge.
+// materials, audio (no sound device: a source plays for its clip's length over its pitch),
+// particles, camera, canvas, Debug, Application, Screen, PlayerPrefs, the inspector attributes and
+// the Android bridge.
 using System;
 using System.Collections.Generic;
 using System.IO;
