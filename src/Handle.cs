@@ -96,14 +96,14 @@ public class Handle : MonoBehaviour
 	{
 		if (pb.hidenWeapon.Count > 0) 
 		{
-			// 0.017453292 converts degrees to radians. While any weapon is hidden PlayerBase shows
-			// exactly 30 (it hides each one past 30 and shows one again for each loss), so the ring
-			// has 30 slots; the counts here are read halfway through such a change.
-			anglePerWeapon = 360f / 30 * 0.017453292f;
+			// While any weapon is hidden PlayerBase shows exactly 30 (it hides each one past 30 and
+			// shows one again for each loss), so the ring has 30 slots; the counts here are read
+			// halfway through such a change.
+			anglePerWeapon = 360f / 30 * Mathf.Deg2Rad;
 		} 
 		else 
 		{
-			anglePerWeapon = 360f / pb.allWeapons.Count * 0.017453292f;
+			anglePerWeapon = 360f / pb.allWeapons.Count * Mathf.Deg2Rad;
 		}
 	}
 

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A weapon lying on the floor or orbiting an owner; layers 9 and 10 mark held and loose weapons.
+/// A weapon lying on the floor or orbiting an owner; the Weapon and FloorWeapon layers mark held
+/// and loose weapons.
 /// </summary>
 public class WeaponBase : MonoBehaviour
 {
@@ -38,9 +39,8 @@ public class WeaponBase : MonoBehaviour
     }
     protected virtual void OnTriggerEnter(Collider other)
     {
-        // Layer 11 is a player body; a rival holding under 5 weapons dies on contact with a held
-        // weapon.
-        if(other.gameObject.layer == 11 && hasBelonger && belonger.name != other.GetComponent<PlayerBase>().name && other.GetComponent<PlayerBase>().allWeapons.Count < 5)
+        // A rival's body holding under 5 weapons dies on contact with a held weapon.
+        if(other.gameObject.layer == (int)CollisionLayer.layer.Fruit && hasBelonger && belonger.name != other.GetComponent<PlayerBase>().name && other.GetComponent<PlayerBase>().allWeapons.Count < 5)
         {
             other.GetComponent<PlayerBase>().Die();
             belonger.GetComponent<PlayerBase>().GetKillReward();
@@ -69,7 +69,7 @@ public class WeaponBase : MonoBehaviour
         }
 
         // Only held weapons of two different owners clash.
-        if (other.gameObject.layer == 9 && other.GetComponent<WeaponBase>().hasBelonger && hasBelonger && other.GetComponent<WeaponBase>().belonger.name != belonger.name)
+        if (other.gameObject.layer == (int)CollisionLayer.layer.Weapon && other.GetComponent<WeaponBase>().hasBelonger && hasBelonger && other.GetComponent<WeaponBase>().belonger.name != belonger.name)
         {
             MessageManager.Instance().Dispatcher(new EventData(GameEvent.Spark, other.transform.position));//武器碰撞的电光效果
 
@@ -91,8 +91,8 @@ public class WeaponBase : MonoBehaviour
             }
         }
 
-        // Layer 15 knocks a weapon loose regardless of its hp.
-        if(other.gameObject.layer == 15)
+        // A barrier knocks a weapon loose regardless of its hp.
+        if(other.gameObject.layer == (int)CollisionLayer.layer.Barrier)
         {
             WeaponHit(gameObject, other.transform.position);
         }
@@ -100,7 +100,7 @@ public class WeaponBase : MonoBehaviour
 
     protected virtual void OnCollisionEnter(Collision collision)
     {
-        if (collision.gameObject.layer == 16)
+        if (collision.gameObject.layer == (int)CollisionLayer.layer.Floor)
         {
             isOnFloor = true;
         }
@@ -119,7 +119,7 @@ public class WeaponBase : MonoBehaviour
         // Detach and relayer first so the owner's loss bookkeeping sees the weapon as already
         // free.
         go.transform.parent = null;
-        go.layer = 10;
+        go.layer = (int)CollisionLayer.layer.FloorWeapon;
         if (go.GetComponent<WeaponBase>().belonger != null)
         {
             go.GetComponent<WeaponBase>().belonger.LoseWeapon(go.GetComponent<WeaponBase>());
@@ -221,8 +221,8 @@ public class WeaponBase : MonoBehaviour
     /// <param name="handle">武器应该呼吸的handle位置，以编队为基准</param>
     public void BePicked(PlayerBase playerBase, WeaponValue weaponValue, GameObject go, Handle handle)//武器吸附的位置
     {
-        // Layer 9 marks the weapon as held, which the clash checks rely on.
-        gameObject.layer = 9;
+        // The Weapon layer marks the weapon as held, which the clash checks rely on.
+        gameObject.layer = (int)CollisionLayer.layer.Weapon;
         belonger = playerBase;
         SetWeaponAttribute(weaponValue);//设置武器属性
         // Collider shape and looks are copied from the owner's weapon template, so any loose

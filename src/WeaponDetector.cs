@@ -21,9 +21,9 @@ public class WeaponDetector : MonoBehaviour
 
     private void OnTriggerStay(Collider other)
     {
-        // Only weapons on layer 10 that have fully come to rest can be picked up; checked on every
-        // step of the overlap, so one that stops inside the sphere is picked up then.
-        if(other.gameObject.layer == 10 && other.GetComponent<Rigidbody>().velocity == Vector3.zero)
+        // Only floor weapons that have fully come to rest can be picked up; checked on every step
+        // of the overlap, so one that stops inside the sphere is picked up then.
+        if(other.gameObject.layer == (int)CollisionLayer.layer.FloorWeapon && other.GetComponent<Rigidbody>().velocity == Vector3.zero)
         {
             belonger.GetWeapon(other.GetComponent<WeaponBase>());
             RangeIncrease();
