@@ -24,7 +24,7 @@ public class DataManager
     private DataHolder dataHolder;
     private EventData eventData;
 
-    private WEE[] wv;
+    private RawWeaponValue[] wv;
 
     /// <summary>
     /// Loading order matters: the holder's defaults are filled before it goes to Data.Init, whose
@@ -41,7 +41,7 @@ public class DataManager
         string str = text.text;
         // Every stat arrives as a string. It is converted below with int.Parse or float.Parse (dot
         // decimals on any locale), which throw if a field is empty or non-numeric.
-        wv = JsonMapper.ToObject<WEE[]>(str);
+        wv = JsonMapper.ToObject<RawWeaponValue[]>(str);
         wvm = new WeaponValueManager();
         wvm.dataArray = new List<WeaponValue>();
         for (int i = 0; i < wv.Length; i++) {

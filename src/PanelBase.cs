@@ -185,12 +185,11 @@ public class PanelBase : MonoBehaviour
 
     protected string TimeFormat(float time)
     {
-        // Despite the names, sec holds minutes and s holds seconds, e.g. 125 gives "02:05"; hours
-        // are left out of the output.
-        int min = (int)time/3600;
-        int sec = ((int)time-min*3600)/60;
-        int s = (int)time - min * 3600-sec*60;
-        return string.Format("{0:D2}:{1:D2}",sec,s);
+        // Hours are left out of the output, e.g. 125 gives "02:05".
+        int hour = (int)time/3600;
+        int minute = ((int)time-hour*3600)/60;
+        int second = (int)time - hour * 3600-minute*60;
+        return string.Format("{0:D2}:{1:D2}",minute,second);
     }
 
     #region 动画系列

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 [Serializable]
-public class WEE {
+public class RawWeaponValue {
 
 	public string attack;							//武器伤害
 	public string endurance;					//武器耐久
