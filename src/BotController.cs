@@ -166,9 +166,7 @@ public class BotController : PlayerBase
 
     private Vector2 VectorIgnoreY(Vector3 vec)
     {
-        float x = vec.x;
-        float z = vec.z;
-        return new Vector2(x, z);
+        return new Vector2(vec.x, vec.z);
     }
 
     public override void Die()

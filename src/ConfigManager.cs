@@ -59,8 +59,6 @@ public class ConfigManager<T> where T : ScriptableObject
 		
 		// Resources.Load returns null when no asset matches the given path or type, so callers
 		// must handle a null config.
-		GameConfig config= Resources.Load<GameConfig>(string.Format("CustomConfigFile/{0}",typeof(T)));
-		
-		return config;
+		return Resources.Load<GameConfig>(string.Format("CustomConfigFile/{0}",typeof(T)));
 	}
 }

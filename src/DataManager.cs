@@ -206,10 +206,8 @@ public class DataManager
 
     public List<string> GetRandomName(int count) {
         List<string> names = new List<string>();
-        int[] indexs = new int[count];
-        // The array allocated on the line above is replaced by the tool's result. The names come
-        // from PlayerName at the returned indices.
-        indexs = Tool.GetRandomNumbersArray(0, gameConfig.PlayerName.Length, count);
+        // The names come from PlayerName at the returned indices.
+        int[] indexs = Tool.GetRandomNumbersArray(0, gameConfig.PlayerName.Length, count);
         for (int i = 0; i < count; i++) {
             string name = gameConfig.PlayerName[indexs[i]];
             names.Add(name);

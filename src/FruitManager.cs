@@ -537,12 +537,12 @@ public class FruitManager : MonoBehaviour
 		allPlayers.Add ((GameObject)eventData.Args1);
 		allPlayerBase.Add (((GameObject)eventData.Args1).GetComponent<PlayerBase> ());
 		playerColor.Add ((GameObject)eventData.Args1, ((GameObject)eventData.Args1).GetComponent<PlayerBase> ().colorSp);
-		eventData = new EventData (GameEvent.Add_Player, (GameObject)eventData.Args1);
+		eventData = new EventData (GameEvent.Add_Player, eventData.Args1);
 		MessageManager.Instance ().Dispatcher (eventData);
 		// The weapons come after Add_Player has shown the label again, which their capacity
 		// updates write to.
 		((GameObject)eventData.Args1).GetComponent<PlayerBase>().InitialWeapon();
-		eventData = new EventData (GameEvent.Update_CapacityText, (GameObject)eventData.Args1, ((GameObject)eventData.Args1).GetComponent<PlayerBase> ().capacity);
+		eventData = new EventData (GameEvent.Update_CapacityText, eventData.Args1, ((GameObject)eventData.Args1).GetComponent<PlayerBase> ().capacity);
 		MessageManager.Instance ().Dispatcher (eventData);
 	}
 }

@@ -114,14 +114,9 @@ public class GlobalManager : MonoBehaviour
 
     public bool GameEnd()
     {
-        bool flag = false;
         gameCount++;
         // Returns true on every second call, starting with the second.
-        if (gameCount % 2 == 0)
-        {
-            flag = true;
-        }
-        return flag;
+        return gameCount % 2 == 0;
     }
 
     public void AddClickCount()

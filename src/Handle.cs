@@ -110,8 +110,7 @@ public class Handle : MonoBehaviour
 	private Vector3 GetWeaponForward(Vector3 pos,Vector3 forward)
 	{
 		Vector3 relative = pos - transform.position;
-		Vector3 tmp = Vector3.Cross (relative, Vector3.up);
-		return tmp;
+		return Vector3.Cross (relative, Vector3.up);
 	}
 
 	/// <summary>

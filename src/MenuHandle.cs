@@ -22,7 +22,6 @@ public class MenuHandle : MonoBehaviour {
         anglePerWeapon = 360f / allWeapons.Count * Mathf.Deg2Rad;
 
 
-        weapons = new List<GameObject>();
         // The 21 instantiated weapons are used only as mesh and material sources, indexed by
         // weapon id.
         weapons = Tool.InstantiateWeaponPrefabs("Prefabs/Weapon/Menu/Weapon", 21);

@@ -37,7 +37,7 @@ public class MessageManager
 
     public void Dispatcher(EventData evt)//方法:传递信息(参数监听到的信息(EventData类型))
     {
-        List<EventListenerDelegate> tempListeners = new List<EventListenerDelegate>();//创建监听集合
+        List<EventListenerDelegate> tempListeners;//创建监听集合
         // Events with no registered listeners are ignored without error.
         if (listeners.TryGetValue(evt.Type, out tempListeners))//TryGetValue:获取相应的值(参数(Key值，out value输出值))
         {

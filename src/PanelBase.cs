@@ -196,12 +196,12 @@ public class PanelBase : MonoBehaviour
     protected void ScaleIncrease(GameObject go,float scale,float duration)
     {
         RectTransform trans = go.GetComponent<RectTransform>();
-        Tweener tweener = trans.DOScale(Vector3.one * scale, duration);
+        trans.DOScale(Vector3.one * scale, duration);
     }
     protected void ScaleToOne(GameObject go, float duration)
     {
         RectTransform trans = go.GetComponent<RectTransform>();
-        Tweener tweener = trans.DOScale(Vector3.one, duration);
+        trans.DOScale(Vector3.one, duration);
     }
 
     protected void ScaleFlash(Transform trans, Vector3 scale, float duration_1, float duration_2)

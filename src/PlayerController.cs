@@ -54,7 +54,6 @@ public class PlayerController : PlayerBase
 
     public void Move(Vector3 direction)
     {
-        float moveAngle = Mathf.Atan2(direction.z, direction.x) * 57.29578f;
         // y is overwritten with the height, so a vertical component affects the normalized
         // direction.
         direction.y = transform.position.y;

@@ -21,7 +21,6 @@ public class ScreenJoyStick : MonoBehaviour, IDragHandler, IPointerDownHandler, 
         Vector2 delta = eventData.position - startPoint;
         // Screen x maps to world x and screen y to world z.
         direction = new Vector3(delta.x, 0, delta.y);
-        float h = Mathf.Atan2(direction.z , direction.x) * Mathf.Rad2Deg;
         // The y value is the player's height, not a direction part; PlayerController is expected
         // to handle that.
         direction.y = player.position.y;

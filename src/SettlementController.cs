@@ -209,8 +209,7 @@ public class SettlementController : PanelBase {
     {
         rewardGold.text = gold.ToString();
         if (GlobalManager.Instance.gameMode == GameMode.Rank) {
-            List<Transform> children = new List<Transform>();
-            children = GetChildrenTransform(currentRank);
+            List<Transform> children = GetChildrenTransform(currentRank);
             // The first existing child is hidden, and the slider is reset to 0, which overrides
             // the rank percentage Start set; GainExp later rolls it from 0.
             if (GetChildrenTransform(currentRank).Count > 0)

@@ -139,12 +139,7 @@ public class WeaponBase : MonoBehaviour
     /// <returns></returns>
     public bool CanBeDirection(WeaponBase wb)
     {
-        bool flag = false;
-        if (isOnFloor && belonger == null)
-        {
-            flag = true;
-        }
-        return flag;
+        return isOnFloor && belonger == null;
     }
     /// <summary>
     /// 给武器设置attribute
@@ -171,8 +166,7 @@ public class WeaponBase : MonoBehaviour
         // Damage is scaled by a random factor between 0.5 and 1.5 and truncated, e.g. 10 deals 5
         // to 15.
         weaponBase.hp -= (int)(damage * (damageRandom + 0.5f));
-        bool flag = hp < 1 ? true : false;
-        return flag;
+        return hp < 1;
     }
 
     public void GetShield()
