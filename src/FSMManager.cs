@@ -4,10 +4,9 @@ public class FSMManager
 {  
     private FSMBase[] allState;
     /// <summary>
-    /// Index of the last filled slot, not of the active state; AddState fills slots 0 to length-1
-    /// in order.
+    /// AddState fills slots 0 to length-1 in order.
     /// </summary>
-    private int currentState = -1;
+    private int lastFilledIndex = -1;
 
     private int stateIndex  = -1;
     public FSMManager(int stateCount)
@@ -32,12 +31,12 @@ public class FSMManager
     public void AddState(FSMBase tmpBase)
     {
         // Once every slot is filled, further states are ignored silently.
-        if (currentState >= allState.Length-1)
+        if (lastFilledIndex >= allState.Length-1)
         {
             return;
         }
-        currentState++;
-        allState[currentState] = tmpBase;
+        lastFilledIndex++;
+        allState[lastFilledIndex] = tmpBase;
     }
 
     /// <summary>
