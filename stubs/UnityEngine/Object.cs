@@ -167,7 +167,7 @@ namespace UnityEngine
         {
             if (!cache.TryGetValue(type, out var known)) cache[type] = known = new List<(string, Func<object, object, object>)>();
             foreach (var k in known)
-                if ((object)k.name == name || k.name == name) return k.call;
+                if (k.name == name) return k.call;
             Func<object, object, object> f = null;
             MethodInfo m = null;
             for (Type t = type; t != null && m == null; t = t.BaseType)

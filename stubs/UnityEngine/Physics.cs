@@ -158,8 +158,7 @@ namespace UnityEngine
             var list = go.components;
             for (int i = 0; i < list.Count; i++)
                 if (list[i] is MonoBehaviour mb && !mb.destroyed && mb.awoken)
-                    try { Messages.Call(mb, message, arg); }
-                    catch (Exception e) { Host.Error(e); }
+                    Engine.Guard(() => Messages.Call(mb, message, arg));
         }
 
         /// <summary>push moves a out of b.</summary>
